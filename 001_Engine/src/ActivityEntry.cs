@@ -1,0 +1,42 @@
+using StringTables;
+using System;
+
+public class ActivityEntry
+{
+  public string Source;
+  public string Destination;
+  public string FileName;
+  public DateTime Timestamp;
+  public string Age;
+  public bool IsVisible;
+  public long Bytes;
+  public string Status;
+
+  public ActivityEntry(string a, string b, string c, string d, DateTime e)
+  {
+    this.Source = a;
+    this.Destination = b;
+    this.FileName = c;
+    this.Timestamp = e;
+    this.Age = StringTable.StringEntry107();
+    this.IsVisible = true;
+    this.Status = d;
+  }
+
+  /// <summary>
+  /// Shows only the largest nonzero unit, and a later check replaces an earlier one. Example: 1 day
+  /// 3 hours gives the day text with 1. Uses local time, so the timestamp should be local.
+  /// </summary>
+  public string FormatAge()
+  {
+    TimeSpan span = DateTime.Now - this.Timestamp;
+    string str = span.Seconds.ToString() + StringTable.StringEntry284();
+    if (span.Minutes > 0)
+      str = string.Format(StringTable.StringEntry285(), span.Minutes.ToString());
+    if (span.Hours > 0)
+      str = string.Format(StringTable.StringEntry286(), span.Hours.ToString());
+    if (span.Days > 0)
+      str = string.Format(StringTable.StringEntry287(), span.Days.ToString());
+    return str;
+  }
+}

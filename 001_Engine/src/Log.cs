@@ -1,0 +1,444 @@
+using System;
+using log4net.Core;
+
+/// <summary>
+/// Just log4net log
+/// </summary>
+static class Log
+{
+	/// <summary>
+	/// Debugs the specified object
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	public static void Debug3(object msg)
+	{
+		_log.Debug(msg);
+	}
+
+	/// <summary>
+	/// Debugs the specified object
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="throwable">Exception context.</param>
+	public static void Debug2(object msg, Exception throwable)
+	{
+		_log.Debug(msg, throwable);
+	}
+
+	/// <summary>
+	/// Debugs the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void DebugFormat2(string msg, params object[] args)
+	{
+		_log.DebugFormat(msg, args);
+	}
+
+	/// <summary>
+	/// Debugs the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	public static void DebugFormat5(string msg, object arg0)
+	{
+		_log.DebugFormat(msg, arg0);
+	}
+
+	/// <summary>
+	/// Debugs the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	public static void DebugFormat4(string msg, object arg0, object arg1)
+	{
+		_log.DebugFormat(msg, arg0, arg1);
+	}
+
+	/// <summary>
+	/// Debugs the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	/// <param name="arg2">The arg2.</param>
+	public static void DebugFormat3(string msg, object arg0, object arg1, object arg2)
+	{
+        _log.DebugFormat(msg, arg0, arg1, arg2);
+	}
+
+	/// <summary>
+	/// Debugs the format.
+	/// </summary>
+	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void DebugFormat6(IFormatProvider provider, string msg, params object[] args)
+	{
+        _log.DebugFormat(provider, msg, args);
+	}
+
+	/// <summary>
+	/// Notice the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+    public static void Notice3(string msg)
+	{
+        // Notice is a custom level supplied by LogImpl, not one of the standard ILog methods.
+        _log.Notice(msg);
+	}
+
+	/// <summary>
+	/// Notice the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+    public static void Notice2(string msg, params object[] args)
+	{
+        // The args are passed to Notice as given, without being formatted into msg here.
+        _log.Notice(msg, args);
+	}
+
+	/// <summary>
+	/// Infoes the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	public static void Info3(object msg)
+	{
+        _log.Info(msg);
+	}
+
+	/// <summary>
+	/// Infoes the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="throwable">Exception context.</param>
+	public static void Info2(object msg, Exception throwable)
+	{
+        _log.Info(msg, throwable);
+	}
+
+	/// <summary>
+	/// Infoes the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void InfoFormat6(string msg, params object[] args)
+	{
+		_log.InfoFormat(msg, args);
+	}
+
+	/// <summary>
+	/// Infoes the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	public static void InfoFormat4(string msg, object arg0)
+	{
+		_log.InfoFormat(msg, arg0);
+	}
+
+	/// <summary>
+	/// Infoes the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	public static void InfoFormat3(string msg, object arg0, object arg1)
+	{
+		_log.InfoFormat(msg, arg0, arg1);
+	}
+
+	/// <summary>
+	/// Infoes the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	/// <param name="arg2">The arg2.</param>
+	public static void InfoFormat2(string msg, object arg0, object arg1, object arg2)
+	{
+        _log.InfoFormat(msg, arg0, arg1, arg2);
+	}
+
+	/// <summary>
+	/// Infoes the format.
+	/// </summary>
+	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void InfoFormat5(IFormatProvider provider, string msg, params object[] args)
+	{
+        _log.InfoFormat(provider, msg, args);
+	}
+
+	/// <summary>
+	/// Warns the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	public static void Warn3(object msg)
+	{
+        _log.Warn(msg);
+	}
+
+	/// <summary>
+	/// Warns the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="throwable">Exception context.</param>
+	public static void Warn2(object msg, Exception throwable)
+	{
+        _log.Warn(msg, throwable);
+	}
+
+	/// <summary>
+	/// Warns the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void WarnFormat2(string msg, params object[] args)
+	{
+        _log.WarnFormat(msg, args);
+	}
+
+	/// <summary>
+	/// Warns the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	public static void WarnFormat5(string msg, object arg0)
+	{
+        _log.WarnFormat(msg, arg0);
+	}
+
+	/// <summary>
+	/// Warns the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	public static void WarnFormat4(string msg, object arg0, object arg1)
+	{
+        _log.WarnFormat(msg, arg0, arg1);
+	}
+
+	/// <summary>
+	/// Warns the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	/// <param name="arg2">The arg2.</param>
+	public static void WarnFormat3(string msg, object arg0, object arg1, object arg2)
+	{
+        _log.WarnFormat(msg, arg0, arg1, arg2);
+	}
+
+	/// <summary>
+	/// Warns the format.
+	/// </summary>
+	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void WarnFormat6(IFormatProvider provider, string msg, params object[] args)
+	{
+        _log.WarnFormat(provider, msg, args);
+	}
+
+	/// <summary>
+	/// Errors the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	public static void Error3(object msg)
+	{
+        _log.Error(msg);
+	}
+
+	/// <summary>
+	/// Errors the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="throwable">Exception context.</param>
+	public static void Error2(object msg, Exception throwable)
+	{
+        _log.Error(msg, throwable);
+	}
+
+	/// <summary>
+	/// Errors the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void ErrorFormat6(string msg, params object[] args)
+	{
+        _log.ErrorFormat(msg, args);
+	}
+
+	/// <summary>
+	/// Errors the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	public static void ErrorFormat4(string msg, object arg0)
+	{
+        _log.ErrorFormat(msg, arg0);
+	}
+
+	/// <summary>
+	/// Errors the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	public static void ErrorFormat3(string msg, object arg0, object arg1)
+	{
+        _log.ErrorFormat(msg, arg0, arg1);
+	}
+
+	/// <summary>
+	/// Errors the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	/// <param name="arg2">The arg2.</param>
+	public static void ErrorFormat2(string msg, object arg0, object arg1, object arg2)
+	{
+        _log.ErrorFormat(msg, arg0, arg1, arg2);
+	}
+
+	/// <summary>
+	/// Errors the format.
+	/// </summary>
+	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void ErrorFormat5(IFormatProvider provider, string msg, params object[] args)
+	{
+        _log.ErrorFormat(provider, msg, args);
+	}
+
+	/// <summary>
+	/// Fatals the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	public static void Fatal3(object msg)
+	{
+        _log.Fatal(msg);
+	}
+
+	/// <summary>
+	/// Fatals the specified msg.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="throwable">Exception context.</param>
+	public static void Fatal2(object msg, Exception throwable)
+	{
+        _log.Fatal(msg, throwable);
+	}
+
+	/// <summary>
+	/// Fatals the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void FatalFormat2(string msg, params object[] args)
+	{
+        _log.FatalFormat(msg, args);
+	}
+
+	/// <summary>
+	/// Fatals the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	public static void FatalFormat5(string msg, object arg0)
+	{
+        _log.FatalFormat(msg, arg0);
+	}
+
+	/// <summary>
+	/// Fatals the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	public static void FatalFormat4(string msg, object arg0, object arg1)
+	{
+        _log.FatalFormat(msg, arg0, arg1);
+	}
+
+	/// <summary>
+	/// Fatals the format.
+	/// </summary>
+	/// <param name="msg">The message.</param>
+	/// <param name="arg0">The arg0.</param>
+	/// <param name="arg1">The arg1.</param>
+	/// <param name="arg2">The arg2.</param>
+	public static void FatalFormat3(string msg, object arg0, object arg1, object arg2)
+	{
+        _log.FatalFormat(msg, arg0, arg1, arg2);
+	}
+
+	/// <summary>
+	/// Fatals the format.
+	/// </summary>
+	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
+	/// <param name="msg">The message.</param>
+	/// <param name="args">The args.</param>
+	public static void FatalFormat6(IFormatProvider provider, string msg, params object[] args)
+	{
+        _log.FatalFormat(provider, msg, args);
+	}
+   
+	/// <summary>
+	/// Lets callers skip building costly debug messages when the level is off.
+	/// </summary>
+	public static bool IsDebugEnabled
+	{
+		get
+		{
+			return _log.IsDebugEnabled;
+		}
+	}
+
+	public static bool IsInfoEnabled
+	{
+		get
+		{
+			return _log.IsInfoEnabled;
+		}
+	}
+
+	public static bool IsWarnEnabled
+	{
+		get
+		{
+			return _log.IsWarnEnabled;
+		}
+	}
+
+	public static bool IsErrorEnabled
+	{
+		get
+		{
+			return _log.IsErrorEnabled;
+		}
+	}
+
+	public static bool IsFatalEnabled
+	{
+		get
+		{
+			return _log.IsFatalEnabled;
+		}
+	}
+
+	/// <summary>
+	/// Cast to LogImpl because Notice is not part of the plain ILog interface. All methods share
+	/// this single logger named "Business.LogService", so log output cannot be filtered by calling
+	/// class.
+	/// </summary>
+	private static readonly LogImpl _log = (LogImpl)LogFactory.GetLogger("Business.LogService");
+}

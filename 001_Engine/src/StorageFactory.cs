@@ -1,0 +1,45 @@
+using TorbeRo.Box.Engine.MBSEndUser2;
+using TorbeRo.Client.Options;
+using System;
+
+public class StorageFactory
+{
+  /// <summary>
+  /// Maps a settings object to its storage client by runtime type. Order matters: a type matching
+  /// an earlier check never reaches a later one. Unknown settings throw NotImplementedException.
+  /// </summary>
+  public static StorageBase CreateProvider(Settings a)
+  {
+    if (a is PhysicalFileSettings)
+      return new StorageClient(a);
+    if (a is S3SettingsBase)
+      return new S3Storage(a);
+    if (a is AzureSettings)
+      return new AzureStorage(a);
+    if (a is GoogleSettings)
+      return new GoogleStorage(a, GoogleAuth.ClientId(), GoogleAuth.ClientSecret());
+    else
+      throw new NotImplementedException();
+  }
+
+  /// <summary>
+  /// Only four storage types are handled; any other value throws. Google settings always start with
+  /// OAuth2 authentication.
+  /// </summary>
+  public static Settings CreateSettings(EnumStorageType a)
+  {
+    if (a == EnumStorageType.AmazonS3)
+      return new S3Settings();
+    if (a == EnumStorageType.AmazonS3Chinese)
+      return new S3ChineseSettings();
+    if (a == EnumStorageType.Azure)
+      return new AzureSettings();
+    if (a == EnumStorageType.GoogleOAuth)
+      return new GoogleSettings()
+      {
+        AuthType = GoogleAuthType.OAuth2
+      };
+    else
+      throw new NotImplementedException();
+  }
+}

@@ -1,0 +1,8 @@
+public struct HardwareInput
+{
+	public uint Message;
+
+	public ushort ParamLow;
+
+	public ushort ParamHigh;
+}

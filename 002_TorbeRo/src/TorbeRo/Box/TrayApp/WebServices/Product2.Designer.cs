@@ -1,0 +1,7 @@
+using System.CodeDom.Compiler;
+using System.Web.Services.Protocols;
+
+namespace TorbeRo.Box.TrayApp.WebServices;
+
+[GeneratedCode("wsdl", "2.0.50727.3038")]
+public delegate void SubmitNotRegisteredCompletedEventHandler(object sender, SubmitNotRegisteredCompletedEventArgs e);
