@@ -21,7 +21,7 @@ public static class AccountBackupService
             {
                 // Only destinations of these four storage types are returned; any other type the
                 // service lists is dropped without notice.
-                if (destination.StorageType == EnumStorageType.Amazon ||  destination.StorageType == EnumStorageType.Azure ||  destination.StorageType == EnumStorageType.AmazonS3Chinese || destination.StorageType==EnumStorageType.GoogleOAuth)
+                if (destination.StorageType == EnumStorageType.AmazonS3 ||  destination.StorageType == EnumStorageType.Azure ||  destination.StorageType == EnumStorageType.AmazonS3Chinese || destination.StorageType==EnumStorageType.GoogleOAuth)
                 {
                     destinations.Add(destination);
                 }
@@ -50,7 +50,7 @@ public static class AccountBackupService
             // Account ID and bucket name are read from the first registered account; with no
             // account configured the indexer throws and the failure is reported through the
             // returned message.
-            var request = new ReportUsageRequest() { OwnerID = new Guid(Resources.SGOwnerID), UserEmail = email, Password = password, StorageProvider = TorbeRo.Box.Engine.MBSEndUser2.CloudStorageProvider.SkyBack, DecryptedHID = LicenseService.GetProductId(), UsedSpace = usedSpace, AccountID = new Guid(ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.AccountID), BackupPrefix = ProductSettings.Instance.CommonOptions.Prefix, BucketName = ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.BucketName, BuildType = LicenseService.GetBuildType(), BuildVersion = LicenseService.GetLicenseKey(), ComputerName = Environment.MachineName};
+            var request = new ReportUsageRequest() { OwnerID = new Guid(Resources.SGOwnerID), UserEmail = email, Password = password, StorageProvider = TorbeRo.Box.Engine.MBSEndUser2.CloudStorageProvider.SkyBack, DecryptedHID = LicenseService.GetProductId(), UsedSpace = usedSpace, AccountID = new Guid(ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.AccountID), BackupPrefix = ProductSettings.Instance.CommonOptions.Prefix, BucketName = ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.BucketName, BuildType = LicenseService.GetBuildType(), BuildVersion = ProductSettings.Version, ComputerName = Environment.MachineName};
             service.ReportUsageStat(request);
         }
         catch (Exception ex)

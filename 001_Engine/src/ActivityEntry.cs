@@ -39,4 +39,11 @@ public class ActivityEntry
       str = string.Format(StringTable.StringEntry287(), span.Days.ToString());
     return str;
   }
+
+  // The names the History page reads.
+  public string Name => this.FileName;
+  public string Path => this.Destination;
+  public string Event => this.Status;
+  public string Time => this.Age;
+  public bool IsNew { get => this.IsVisible; set => this.IsVisible = value; }
 }

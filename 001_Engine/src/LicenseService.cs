@@ -22,9 +22,8 @@ public class LicenseService : ServiceHost<LicenseManager>
 	/// </summary>
 	public static bool IsLicensed()
 	{
-		// Returns the value of IsLicenseExpired unchanged, so the result's meaning follows that
-		// call, not this method's name.
-		return Instance.IsLicenseExpired();
+		// Licensed while no expiry (or missing licence) is reported.
+		return !Instance.IsLicenseExpired();
 	}
 
 	/// <summary>

@@ -114,14 +114,15 @@ public class ShortcutManager
         // Both shortcuts use the same file name, built from the same format and folder name,
         // differing only in their parent folder.
         shortcutPaths.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.SendTo), string.Format(Resources2.StringTable.StringEntry359(), TorbeRo.Box.Product.Resources.ProductSettingsFolder)));
-        // If the known folder lookup fails this becomes a relative path and the shortcut is
-        // attempted relative to the working directory.
+        // If the known folder lookup fails this becomes a relative path, which is skipped below.
         shortcutPaths.Add(Path.Combine(GetKnownFolderPath(KnownFolderId), string.Format(Resources2.StringTable.StringEntry359(), TorbeRo.Box.Product.Resources.ProductSettingsFolder)));
 
         // Each shortcut is attempted independently; a failure on one does not stop the other.
         foreach (string shortcutPath in shortcutPaths)
         {
-            CreateShortcutFile(shortcutPath, targetPath, description, iconPath, overwrite);
+            // A folder the system does not have (no Send To or Favorites) gives no shortcut.
+            if (Path.IsPathRooted(shortcutPath))
+                CreateShortcutFile(shortcutPath, targetPath, description, iconPath, overwrite);
         }
     }
 }

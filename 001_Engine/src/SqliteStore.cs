@@ -50,7 +50,7 @@ public class SqliteStore
     {
         if (c.CurrentState() != null)
         {
-            string cloudType = c.CurrentState().CloudStorage.A().CloudType.ToString();
+            string cloudType = c.CurrentState().CloudStorage.GetSettings().CloudType.ToString();
 
             string bucket2 = c.CurrentState().CloudUniqueName;
 
@@ -389,11 +389,11 @@ public class SqliteStore
         
         for (int i = 0; i < c.Entries.Count; i++)
         {
-            string date = c.Entries[i].Eu;
-            string name = c.Entries[i].EV;
-            string act = c.Entries[i].Ev;
-            string descr = c.Entries[i].EY;
-            string rule = ValueConverter.FormatDateTime(c.Entries[i].EW);
+            string date = c.Entries[i].Source;
+            string name = c.Entries[i].Destination;
+            string act = c.Entries[i].FileName;
+            string descr = c.Entries[i].Status;
+            string rule = ValueConverter.FormatDateTime(c.Entries[i].Timestamp);
 
             // The parameters are positional, so date, name, act, rule and descr must stay in the
             // same order as the placeholders in StringEntry63.
@@ -877,7 +877,7 @@ public class SqliteStore
     public void UpsertFullRecord(string fullName, SyncItem fileSysInfo, SyncItem entryInfo, string name, long size, bool emailAttach, bool extAttach, bool gZip, int status, string sendTo, string subject)
     {
         // Stores one of two string table entries depending on whether the item is a file.
-        string directory = fileSysInfo.IsFile() ? StringTable.StringEntry107() : StringTable.StringEntry106();
+        string directory = fileSysInfo.IsFile ? StringTable.StringEntry107() : StringTable.StringEntry106();
         string emailAttachStr = emailAttach.ToString();
         string extAttachStr = extAttach.ToString();
         string archiveStr = gZip.ToString();
@@ -885,9 +885,9 @@ public class SqliteStore
         // The update sends the key columns (fullName, name) last, and the insert below sends
         // fullName first. Both orders must keep matching their own statements.
         SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry108(),
-                                 ValueConverter.FormatDateTime(fileSysInfo.ModifiedUtc().ToUniversalTime()),
-                                 ValueConverter.FormatDateTime(fileSysInfo.CreatedUtc().ToUniversalTime()),
-                                 ValueConverter.FormatDateTime(entryInfo.CreatedUtc().ToUniversalTime()),
+                                 ValueConverter.FormatDateTime(fileSysInfo.ModifiedUtc.ToUniversalTime()),
+                                 ValueConverter.FormatDateTime(fileSysInfo.CreatedUtc.ToUniversalTime()),
+                                 ValueConverter.FormatDateTime(entryInfo.CreatedUtc.ToUniversalTime()),
                                  directory,
                                  size,
                                  emailAttachStr,
@@ -904,9 +904,9 @@ public class SqliteStore
             if (tmp == 0)
             {
                 SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry109(), fullName,
-                                             ValueConverter.FormatDateTime(fileSysInfo.ModifiedUtc().ToUniversalTime()),
-                                             ValueConverter.FormatDateTime(fileSysInfo.CreatedUtc().ToUniversalTime()),
-                                             ValueConverter.FormatDateTime(entryInfo.CreatedUtc().ToUniversalTime()),
+                                             ValueConverter.FormatDateTime(fileSysInfo.ModifiedUtc.ToUniversalTime()),
+                                             ValueConverter.FormatDateTime(fileSysInfo.CreatedUtc.ToUniversalTime()),
+                                             ValueConverter.FormatDateTime(entryInfo.CreatedUtc.ToUniversalTime()),
                                              directory,
                                              name,
                                              size,

@@ -231,9 +231,9 @@ internal class SyncController
 
   public string PrefixFileName(string prefix, string path)
   {
-    // Keeps the text after the last backslash and puts the prefix in front. Example: prefix "X_"
-    // and path "C:\a\b.txt" give "X_b.txt". A path with no backslash is prefixed as a whole.
-    string fileName = path.Substring(path.LastIndexOf('\\') + 1);
+    // Keeps the text after the last backslash or slash and puts the prefix in front. Example:
+    // prefix "X_" and path "C:\a\b.txt" give "X_b.txt". A path with no separator is prefixed as a whole.
+    string fileName = path.Substring(path.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
     fileName = fileName.Insert(0, prefix);
     Log.InfoFormat3(StringTable.StringEntry317(), path, fileName);
     return fileName;

@@ -99,6 +99,7 @@ public class IssueReporter
                     AppLogger.SetLoggingLevel(LoggingLevel.Error);
 
                     LogFacade.CreateDiagnosticsArchive(logFilePath);
+                    AppLogger.SetLoggingLevel(ProductSettings.Instance.LoggingOptions.Level);
 
                     // Cancellation is checked between the slow steps; a cancel during the upload
                     // call itself is not seen here.
@@ -121,11 +122,11 @@ public class IssueReporter
                 int pCode;
                 bool result = m_service.SubmitNotRegistered4(ProductSettings.ProductID, ProductSettings.Version, GetContactEmail(), GetContactName(), GetIssueDescription(), GetIncludeLogs(), base64Log, LicenseManager<HardwareInfo>.GetMachineId(), LicenseSettings.Instance.ActivateKey, out pCode);
 
-                // A false result is only logged; Completed still reports success because no
-                // exception was stored.
+                // A false result is logged and reported to Completed as a failure.
                 if (!result)
                 {
                     LogFacade.LogErrorFormat(Localization.Messages.GetErrorSendRequest(), (object)GetIssueDescription());
+                    e.Result = new InvalidOperationException(string.Format(Localization.Messages.GetErrorSendRequest(), GetIssueDescription()));
                 }
             }
             catch (Exception exc)

@@ -250,7 +250,7 @@ public class TrayApplicationContext : ApplicationContext
 
 	void _syncProcessing_PauseRequested(object sender, EventArgs e)
 	{
-		ToggleSync(sender, e);
+		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, new Action(TogglePauseResume));
 	}
 
 	void _syncProcessing_SynchronizationCompletedEvent(object sender, EventArgs args)
@@ -259,7 +259,7 @@ public class TrayApplicationContext : ApplicationContext
 		var syncDone = new Action(syncDoneItem.HideActivity);
 		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, syncDone);
 
-		SwitchSyncStatus();
+		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, new Action(SwitchSyncStatus));
 
 		if (ProductSettings.Instance.CommonOptions.Performance.ShowBalloon)
 		{
@@ -285,12 +285,12 @@ public class TrayApplicationContext : ApplicationContext
 
 	void _syncProcessing_StatusEnabled(object sender, EventArgs e)
 	{
-		SwitchSyncStatus();
+		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, new Action(SwitchSyncStatus));
 	}
 
 	void _syncProcessing_LicenseExpired(object sender, EventArgs e)
 	{
-		ShowUnregisteredForm(UnregisteredReason.UserRequested);
+		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, () => ShowUnregisteredForm(UnregisteredReason.UserRequested));
 	}
 
 	private void _syncProcessing_SynchronizationStartedEvent(object source, EventArgs args)
@@ -337,9 +337,8 @@ public class TrayApplicationContext : ApplicationContext
 		var syncDone1 = new Action(send.HideActivity);
 		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, syncDone1);
 
-		// This runs on the engine's thread, not through the hidden form, and uses whatever mode
-		// _tray holds at that moment.
-		_tray.UpdateIcon();
+		// Runs through the hidden form and uses whatever mode _tray holds at that moment.
+		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, () => _tray.UpdateIcon());
 	}
 
 	/// <summary>
@@ -1075,9 +1074,8 @@ public class TrayApplicationContext : ApplicationContext
 	{
 		try
 		{
-			// A new Control is passed as the parent argument that Help.ShowHelp requires. Errors
-			// are logged and not shown.
-			Help.ShowHelp(new Control(), Messages.HelpFileUrl());
+			// The help address opens through the shell. Errors are logged and not shown.
+			UiHelpers.OpenLinkAsync(Messages.HelpFileUrl());
 		}
 		catch (Exception exception)
 		{

@@ -138,7 +138,7 @@ public abstract class TrayModeBase {
         Type t = typeof(NotifyIcon);
         const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
         t.GetField(Localization.Messages.aG(), hidden).SetValue(icon, shortStatus);
-        if ((bool)t.GetField(Localization.Messages.ag(), hidden).GetValue(icon)) t.GetMethod(Localization.Messages.aH(), hidden).Invoke(icon, new object[] { true });
+        if ((bool)t.GetField(Localization.Messages.ag(), hidden).GetValue(icon)) t.GetMethod(Localization.Messages.aH(), hidden).Invoke(icon, null);
     }
 
 

@@ -81,9 +81,6 @@ public static class UiHelpers
             catch (Exception e)
             {
                 LogFacade.LogError(String.Format(Localization.Messages.bu(), path), e);
-                // The exception is rethrown on a background thread that has no handler of its own,
-                // so it escapes the thread after it has been logged.
-                throw;
             }
         });
         // The thread is set to single-threaded apartment before Start, because apartment state
@@ -123,9 +120,9 @@ public static class UiHelpers
          var cloudType = settings.CloudType;
         // For a known cloud type, the active branch returns the shared resource image itself, not
         // a copy. The paused branch returns a new grayscale bitmap. Code that disposes the result
-        // must tell these apart. A cloud type missing from StoragesResources throws from the
-        // dictionary lookup.
-        if (cloudType != CloudType.Unknown)
+        // must tell these apart. A cloud type missing from StoragesResources keeps the blank
+        // bitmap.
+        if (cloudType != CloudType.Unknown && CloudStorageHelper.StoragesResources.ContainsKey(cloudType))
             bitmap = pair.Active
                 ? CloudStorageHelper.StoragesResources[cloudType].Image16
                 : UiHelpers.ToGrayscale(CloudStorageHelper.StoragesResources[cloudType].Image16);
@@ -305,7 +302,7 @@ public static class UiHelpers
         var selectActivationForm = new SelectActivation
         {
             BaseName = Localization.Messages.bU(),
-            Icon = Resources.CloudBerryBox,
+            Icon = Resources.TordaFenBox,
             DialogTopBanner = Resources.DialogTopBanner
         };
 

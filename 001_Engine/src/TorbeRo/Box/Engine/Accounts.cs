@@ -46,9 +46,7 @@ namespace TorbeRo.Box.Engine
 			try
 			{
 				FileGuard.BeginWrite(fileName);
-				// Needs a backslash in the path; with none, LastIndexOf gives -1 and Substring
-				// throws, which the catch below logs.
-				DirectoryInfo dir = new DirectoryInfo(fileName.Substring(0, fileName.LastIndexOf("\\")));
+				DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(fileName)));
 				if (!dir.Exists)
 					dir.Create();
 
@@ -128,6 +126,7 @@ namespace TorbeRo.Box.Engine
 							typeof (ProxySettings),
 							typeof (RackSpaceSettings),
 							typeof (S3Settings),
+							typeof (S3ChineseSettings),
 							typeof (S3CompatibleSettings),
 							typeof (S3ContainerSettings),
 							typeof (ScalitySettings),

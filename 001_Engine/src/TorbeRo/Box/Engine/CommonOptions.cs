@@ -7,14 +7,12 @@ using TorbeRo.Base.Encryption;
 namespace TorbeRo.Box.Engine {
     [System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = true, Feature = "-rename")]
     public class CommonOptions {
-        [XmlIgnore]
         public string MBSEmail { get; set; }
 
         [XmlIgnore]
         public string MBSPassword {
             get {
-                // Only the encrypted form is kept, and both forms are excluded from XML, so this
-                // password is never written to the settings file.
+                // Only the encrypted form is written to the settings file.
                 return Settings.Decrypt(MBSPasswordEncrypted);
             }
             set {
@@ -22,10 +20,8 @@ namespace TorbeRo.Box.Engine {
             }
         }
 
-        [XmlIgnore]
         public string MBSPasswordEncrypted { get; set; }
 
-        [XmlIgnore]
         public string MbsGuid = "";
 
         [XmlIgnore]
@@ -154,7 +150,7 @@ namespace TorbeRo.Box.Engine {
                     if(String.IsNullOrEmpty(value)) {
                         return;
                     }
-                    if(EncryptedPassword != value) {
+                    if(Password != value) {
                         // A new password is stored only while the current and previous passwords
                         // match, so a change that has not been applied yet cannot be overwritten
                         // by a second one.

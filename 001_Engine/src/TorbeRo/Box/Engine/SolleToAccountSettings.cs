@@ -13,10 +13,8 @@ namespace TorbeRo.Box.Engine
 
 		public string BucketName { get; set; }
 
-		[XmlIgnore]
 		public Guid DestinationID { get; set; }
 
-		[XmlIgnore]
 		public string DestinationName { get; set; }
 
 		public object Clone()
@@ -25,7 +23,9 @@ namespace TorbeRo.Box.Engine
 				{
 					Settings = (Settings)Settings.Clone(),
 					BucketName = BucketName,
-					StatusChanged = StatusChanged
+					StatusChanged = StatusChanged,
+					DestinationID = DestinationID,
+					DestinationName = DestinationName
 				};
 		}
 	}

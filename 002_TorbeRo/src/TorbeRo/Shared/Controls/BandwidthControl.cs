@@ -89,10 +89,8 @@ namespace TorbeRo.Shared.Controls {
 		[Localizable(false)]
 		public bool Unlimited {
 			get { return rdbUnlimited.Checked; }
-			// Only the cap button is set. Being in the same container, the unlimited button is
-			// cleared when the cap is checked; setting Unlimited to true unchecks the cap, and
-			// rdbUnlimited is not set directly.
-			set { rdbMaxSpeed.Checked = !value; }
+			// Both buttons are set: unchecking one radio button never checks the other.
+			set { rdbMaxSpeed.Checked = !value; rdbUnlimited.Checked = value; }
 		}
 
 		[Localizable(false)]

@@ -45,11 +45,12 @@ namespace TorbeRo.Shared.Controls
 
 				int curWidth = 0;
 				// Pads with spaces until the padding is at least as wide as the bold caption, so
-				// the note text starts after it on the first line.
+				// the note text starts after it on the first line. The spaces are measured between
+				// two marks, since some renderers give a run of spaces alone a fixed width.
 				while (curWidth < this.lblNote.Width)
 				{
 					str += " ";
-					curWidth = TextRenderer.MeasureText(str, lblNoteText.Font).Width;
+					curWidth = TextRenderer.MeasureText("." + str + ".", lblNoteText.Font).Width - TextRenderer.MeasureText("..", lblNoteText.Font).Width;
 				}
 
 				str += "  ";

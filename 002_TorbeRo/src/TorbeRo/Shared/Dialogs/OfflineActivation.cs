@@ -96,7 +96,7 @@ namespace TorbeRo.Shared.Dialogs
 
         private void lnkSupportEmail_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string mailLink = String.Format("mailto:{0}?subject=Offline Activation&body={1}", ((LicenseActivator)LicenseActivation).SupportEmail, txtServiceKey.Text);
+            string mailLink = String.Format("mailto:{0}?subject=Offline Activation&body={1}", ((LicenseActivator)LicenseActivation).SupportEmail, Uri.EscapeDataString(txtServiceKey.Text));
             Logger.InfoFormat("SupportEmail_click parameters: {0}", mailLink);
             try
             {

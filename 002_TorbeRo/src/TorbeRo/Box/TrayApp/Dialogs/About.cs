@@ -168,7 +168,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
 			{
 				// The license text is expected next to the executable; if it is missing or cannot
 				// be opened, the error is shown instead of being thrown.
-				Process.Start(Application.StartupPath + "\\license.txt");
+				Process.Start(System.IO.Path.Combine(Application.StartupPath, "license.txt"));
 			}
 			catch (Exception ex)
 			{

@@ -91,10 +91,10 @@ namespace TorbeRo.Box.TrayApp.Dialogs
 	        try
 	        {
 	            m_feedbackHelper.SetIsEnabled(true);
-                m_feedbackHelper.SetContactEmail(textUserName.Text.Trim());
-                m_feedbackHelper.SetContactName(textUserEmail.Text.Trim());
+                m_feedbackHelper.SetContactEmail(textUserEmail.Text.Trim());
+                m_feedbackHelper.SetContactName(textUserName.Text.Trim());
                 m_feedbackHelper.SetIssueDescription(textBox.Text.Trim());
-                m_feedbackHelper.SetIncludeLogs(false);
+                m_feedbackHelper.SetIncludeLogs(true);
 	            m_feedbackHelper.SubmitAsync();
 	        }
 	        catch (Exception ex)

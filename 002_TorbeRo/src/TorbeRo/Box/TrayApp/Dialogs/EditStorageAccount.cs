@@ -80,7 +80,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
 			// settings miss the edits.
 			this.storageAccount.ApplyAccountOptions();
 
-			ProductSettings.SettingsSave();
+			ProductSettings.AccountsSave();
 		}
 
 		#region Dispose()

@@ -941,6 +941,12 @@ namespace TorbeRo.Box.TrayApp.Properties {
             }
         }
         
+        internal static string strAConnectorHasProblemsWhenUpdat {
+            get {
+                return ResourceManager.GetString("strAConnectorHasProblemsWhenUpdat", resourceCulture);
+            }
+        }
+        
         internal static string strActivate {
             get {
                 return ResourceManager.GetString("strActivate", resourceCulture);
@@ -1259,6 +1265,72 @@ namespace TorbeRo.Box.TrayApp.Properties {
             }
         }
         
+        internal static string strHistoryEvent1 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent1", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent2 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent2", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent3 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent3", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent4 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent4", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent5 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent5", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent6 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent6", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent7 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent7", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent8 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent8", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryEvent9 {
+            get {
+                return ResourceManager.GetString("strHistoryEvent9", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryToolTip {
+            get {
+                return ResourceManager.GetString("strHistoryToolTip", resourceCulture);
+            }
+        }
+        
+        internal static string strHistoryToolTip1 {
+            get {
+                return ResourceManager.GetString("strHistoryToolTip1", resourceCulture);
+            }
+        }
+        
         internal static string strIgnore {
             get {
                 return ResourceManager.GetString("strIgnore", resourceCulture);
@@ -1376,6 +1448,12 @@ namespace TorbeRo.Box.TrayApp.Properties {
         internal static string strPasswordIsNotSpecified {
             get {
                 return ResourceManager.GetString("strPasswordIsNotSpecified", resourceCulture);
+            }
+        }
+        
+        internal static string strPath {
+            get {
+                return ResourceManager.GetString("strPath", resourceCulture);
             }
         }
         

@@ -20,7 +20,7 @@ namespace TorbeRo.Box.TrayApp.WebServices {
         
         /// <remarks/>
         public ProductInformation() {
-            this.Url = "https://updates.example/service/productinformation.asmx";
+            this.Url = TorbeRo.Box.Engine.ProductSettings.ProductInformationUrl;
             this.AllowAutoRedirect = true;
         }
         

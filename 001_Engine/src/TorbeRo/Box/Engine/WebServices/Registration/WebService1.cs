@@ -14,7 +14,7 @@ namespace TorbeRo.Box.Engine.WebServices.Registration {
         private System.Threading.SendOrPostCallback RegisterProduct2OperationCompleted;
         
         public WebService1() {
-            this.Url = "http://www.vendor.example/service/Registration.asmx";
+            this.Url = ProductSettings.RegistrationServiceUrl;
             this.AllowAutoRedirect = true;
         }
         

@@ -275,6 +275,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         private void OnSyncCompleted()
         {
+            if (IsDisposed || !IsHandleCreated) return;
             EnableControls();
         }
 

@@ -143,9 +143,11 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         private void EnablePair(DataGridViewRow dataRow, bool enable)
         {
             PairSettings pairSettings = (PairSettings)dataRow.Cells["Settings"].Value;
-            // Changes the PairSettings object held in the row and reloads the icon for its new
-            // state. Only one of Enable or Disable is left available.
+            // Changes the PairSettings object held in the row, saves it and reloads the icon for
+            // its new state. Only one of Enable or Disable is left available.
             pairSettings.Active = enable;
+            pairSettings.StatusChanged = true;
+            ProductSettings.SettingsSave();
             Settings accountData;
             Bitmap cloudImage = UiHelpers.GetAccountIcon(pairSettings, out accountData);
             dataRow.Cells["clmCloudType"].Value = cloudImage;
@@ -161,7 +163,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             PairSettingsDialog pairSettingsDlg = new PairSettingsDialog();
             if (pairSettingsDlg.ShowDialog(this) != DialogResult.OK)
                 return;
-            AddToGrid(pairSettingsDlg.PairSettings);
+            // The dialog has added and saved the pair; the list is read again from the settings.
+            FillFoldersList();
             dataGridView.Update();
         }
 
@@ -256,6 +259,10 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ProductSettings.Instance.PairSettingsCollectionChanged -= Instance_PairSettingsCollectionChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -164,11 +164,12 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                 // registration does not succeed.
                 ProductSettings.Save();
 
-                if (MBSRequestHelper.EnsureMBSAccountRegistered(BackupDestination, Email, Password))
+                if (AccountBackupService.ConfigureAccount(BackupDestination, Email, Password))
                 {
                     // Saved again because registration changed the settings. The clear-text state
                     // is stored only on success.
                     ProductSettings.Save();
+                    ProductSettings.AccountsSave();
                     AppState.SaveClearText(true);
                 }
 
@@ -344,7 +345,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                     m_invalidControl = txtEmail;
                     return m_isValid;
                 }
-                if (String.IsNullOrEmpty(Email))
+                if (!System.Text.RegularExpressions.Regex.IsMatch(Email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
                 {
                     m_isValid = false;
                     m_errorMessage = Resources.strEmailAddressIsNotValid;
@@ -385,6 +386,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             // defaults
             Email = ProductSettings.Instance.CommonOptions.MBSEmail;
             Password = ProductSettings.Instance.CommonOptions.MBSPassword;
+            OptionsState.OldValueEmail = ProductSettings.Instance.CommonOptions.MBSEmail;
+            OptionsState.OldValuePassword = ProductSettings.Instance.CommonOptions.MBSPassword;
             if (ProductSettings.RegisteredAccounts.CBSettingsCollection.Count > 0)
             {
                 SolleToAccountSettings settings = ProductSettings.RegisteredAccounts.CBSettingsCollection[0];
@@ -425,6 +428,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             if (Worker.IsBusy)
             {
                 Worker.CancelAsync();
+                m_worker = null;
             }
 
             // Destinations can only be looked up once both email and password are entered.
@@ -464,7 +468,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                     throw exception;
 
                 DestinationsResult result = new DestinationsResult();
-                result.SetDestinations(MBSRequestHelper.GetEnumeratedBackupDestinations(argument.GetEmail(), argument.GetPassword()));
+                result.SetDestinations(AccountBackupService.GetStorageDestinations(argument.GetEmail(), argument.GetPassword()));
                 result.SetSelectedDestinationId(argument.GetDestinationId());
                 result.SetSelectedDestinationName(argument.GetDestinationName());
                 e.Result = result;
@@ -486,6 +490,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         private void m_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (sender != m_worker)
+                return;
             if (!e.Cancelled)
             {
                 if (e.Result is Exception)

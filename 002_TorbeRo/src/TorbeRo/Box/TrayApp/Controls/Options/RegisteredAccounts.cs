@@ -133,6 +133,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         {
           ProductSettings.Instance.PairSettings.Remove(mappedDrive);
         }
+        ProductSettings.SettingsSave();
         if (MappedDrivesCollectionChanged != null)
         {
           MappedDrivesCollectionChanged(this, EventArgs.Empty);

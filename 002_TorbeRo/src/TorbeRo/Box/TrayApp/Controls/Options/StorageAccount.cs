@@ -117,7 +117,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
             var name = acc.Settings.CloudType.ToString();
             // Azure adds its UniqueName as an extra path part, e.g. "Azure/name/bucket"; other
             // providers give "Type/bucket".
-            var azureContainer = name == "Azure" ? "/" + acc.Settings.UniqueName : "";
+            var azureContainer = acc.Settings.CloudType == CloudType.MicrosoftAzure ? "/" + acc.Settings.UniqueName : "";
             var bucketName = acc.BucketName;
 
             return name + azureContainer + "/" + bucketName;
@@ -168,11 +168,10 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
             AppState.WasCloudSettingsClosed(true);
             m_isChanged = false;
 
-            // Only the first save raises AccountSettingsChanged: the first test holds only when no
-            // account was registered before, so switching provider or bucket on a later save
-            // raises nothing.
+            // AccountSettingsChanged is raised on the first save and whenever the provider, the
+            // account or the bucket differs from the saved one.
             if (GetCredString(accountSettings1) == "No Previous Settings"
-                && GetCredString(accountSettings1) != GetCredString(accountSettings2))
+                || GetCredString(accountSettings1) != GetCredString(accountSettings2))
             {
                 this.OnCredosHasBeenChanged();
             }
@@ -222,13 +221,14 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
         }
 
         private void googleAccount_SignedOut(object sender, EventArgs e) {
-            // Sign-out clears stored Google credentials only when the first registered account is
-            // a Google account; other providers are left untouched.
-            if (ProductSettings.RegisteredAccounts.CBSettingsCollection.Count < 1) return;
-            if (ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.CloudType != CloudType.Google) return;
+            // Sign-out clears the stored Google credentials of the account being edited, if it is
+            // registered already; other providers are left untouched.
+            var registered = m_accountSettings == null ? null : ProductSettings.RegisteredAccounts.GetById(m_accountSettings.Settings.ID);
+            if (registered == null) return;
+            if (registered.Settings.CloudType != CloudType.GoogleStorage) return;
 
-            ((IGoogleSettings) ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings).ServiceAccountEMail = null;
-            ((IGoogleSettings) ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings).RefreshToken = null;
+            ((IGoogleSettings) registered.Settings).ServiceAccountEMail = null;
+            ((IGoogleSettings) registered.Settings).RefreshToken = null;
             ProductSettings.AccountsSave();
         }
       

@@ -178,9 +178,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             txtLocalSyncFolder.Width = FeatureFlags.IsMassStorageDevelopmentMode() ? 250 : 280;
 
             SyncPeriod = ProductSettings.Instance.CommonOptions.SyncPeriod;
-            // The checkbox maps to DeleteToTrash in reverse. Apply writes the same reversed
-            // mapping, so loading and then applying keeps the stored value.
-            RemoveToRecycleBin = ProductSettings.Instance.CommonOptions.DeleteToTrash == YesNo._No;
+            // The checkbox shows DeleteToTrash; Apply writes it back the same way.
+            RemoveToRecycleBin = ProductSettings.Instance.CommonOptions.DeleteToTrash == YesNo._Yes;
             ShowBalloon = ProductSettings.Instance.CommonOptions.Performance.ShowBalloon;
 
             m_skipOnChanged = false;
@@ -193,7 +192,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         public override bool Apply()
         {
             ProductSettings.Instance.CommonOptions.SyncPeriod = SyncPeriod;
-            ProductSettings.Instance.CommonOptions.DeleteToTrash = RemoveToRecycleBin ? YesNo._No : YesNo._Yes;
+            ProductSettings.Instance.CommonOptions.DeleteToTrash = RemoveToRecycleBin ? YesNo._Yes : YesNo._No;
             ProductSettings.Instance.CommonOptions.Performance.ShowBalloon = ShowBalloon;
             // The saving state is set before SettingsSave, the same order used by
             // btnSelectFolder_Click.

@@ -25,10 +25,10 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
 
         protected override SolleToAccountSettings CreateNewSettings()
         {
-            // base.CreateNewSettings is the S3Options one, which already sets an S3Settings. This
-            // replaces it with a fresh one.
+            // base.CreateNewSettings is the S3Options one, which sets an S3Settings. This replaces
+            // it with the China settings the provider is registered with.
             var settings = base.CreateNewSettings();
-            settings.Settings = new S3Settings();
+            settings.Settings = new S3ChineseSettings();
             return settings;
         }
 

@@ -1,0 +1,13 @@
+namespace TorbeRo.Client.IO
+{
+    public enum ObjectType
+    {
+        File,
+        Folder,
+        VirtualFolder,
+        Bucket,
+        Container,
+        Share,
+        Drive
+    }
+}

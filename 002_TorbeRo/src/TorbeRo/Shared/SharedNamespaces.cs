@@ -1,0 +1,3 @@
+// Namespaces that the Diagnostic dialog imports and that hold no type of their own.
+namespace TorbeRo.Shared.Extensions { }
+namespace TorbeRo.Shared.Utils { }

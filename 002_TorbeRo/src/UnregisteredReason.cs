@@ -1,0 +1,8 @@
+/// <summary>
+/// Why the licence window is shown.
+/// </summary>
+public enum UnregisteredReason
+{
+    None,
+    UserRequested
+}
