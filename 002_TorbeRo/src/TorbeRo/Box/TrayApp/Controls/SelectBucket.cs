@@ -197,7 +197,7 @@ namespace TorbeRo.Box.TrayApp.Controls
 
         private void cmbBucket_TextChanged(object sender, EventArgs e)
         {
-            if (cmbBucket.SelectedIndex < 0) m_typedName = BucketName;
+            if (!cmbBucket.Text.StartsWith(CreateItemPrefix)) m_typedName = BucketName;
             OnChanged();
         }
 

@@ -168,6 +168,8 @@ namespace TorbeRo.Box.TrayApp.Dialogs
 		public AddStorageAccount()
 		{
 			InitializeComponent();
+			// OK starts disabled until the new account's settings are valid.
+			this.OnChanged();
 		}
 
 		/// <summary>

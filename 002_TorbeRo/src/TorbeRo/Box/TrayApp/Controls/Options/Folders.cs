@@ -120,14 +120,23 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                 AddToGrid(pairSettings);
             }
             dataGridView.DataSource = m_dataSource;
-            // Binding generates extra columns after the four designer columns for "Settings" and
-            // "CloudType". They stay in place so their cells can be read by name, but are hidden
-            // from view.
-            if (dataGridView.Columns.Count > 4)
+            dataGridView_DataBindingComplete(this, null);
+        }
+
+        /// <summary>
+        /// Binding generates extra columns after the four designer columns, among them "Settings"
+        /// and "CloudType". They stay in place so their cells can be read by name, but are hidden
+        /// from view. The grid may bind again when it is shown, so this runs after every binding.
+        /// </summary>
+        private void dataGridView_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            for (int i = 4; i < dataGridView.Columns.Count; i++)
             {
-                dataGridView.Columns[4].Visible = false;
-                dataGridView.Columns[5].Visible = false;
+                dataGridView.Columns[i].Visible = false;
             }
+            // The filled widths are worked out again without the hidden columns, then the heights.
+            dataGridView.PerformLayout();
+            dataGridView.AutoResizeRows(DataGridViewAutoSizeRowsMode.AllCells);
         }
 
         /// <summary>
@@ -337,6 +346,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             this.dataGridView.RowsDefaultCellStyle = dataGridViewCellStyle1;
             this.dataGridView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             this.dataGridView.SelectionChanged += new EventHandler(this.dataGridView_SelectionChanged);
+            this.dataGridView.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(this.dataGridView_DataBindingComplete);
             // 
             // clmCloudType
             // 

@@ -53,10 +53,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         }
       }
       dataGridView.DataSource = m_accounts;
-      if (dataGridView.Columns.Count > 3)
-      {
-        dataGridView.Columns[3].Visible = false;
-      }
+      dataGridView_DataBindingComplete(this, null);
       m_skipOnChanged = false;
     }
 
@@ -134,6 +131,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
           ProductSettings.Instance.PairSettings.Remove(mappedDrive);
         }
         ProductSettings.SettingsSave();
+        ProductSettings.Instance.OnPairSettingsCollectionChanged();
         if (MappedDrivesCollectionChanged != null)
         {
           MappedDrivesCollectionChanged(this, EventArgs.Empty);
@@ -143,6 +141,19 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
       ProductSettings.RegisteredAccounts.CBSettingsCollection.Remove(accountSettings);
       ProductSettings.AccountsSave();
       dataGridView.Rows.Remove(row);
+    }
+
+    /// <summary>
+    /// Binding adds columns after the three designer columns, among them "Settings"; they are hidden
+    /// after every binding, since the grid may bind again when it is shown.
+    /// </summary>
+    private void dataGridView_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+    {
+      for (int i = 3; i < dataGridView.Columns.Count; i++)
+      {
+        dataGridView.Columns[i].Visible = false;
+      }
+      dataGridView.PerformLayout();
     }
 
     private void dataGridView_SelectionChanged(object sender, EventArgs e)
@@ -249,6 +260,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
       this.dataGridView.RowHeadersVisible = false;
       this.dataGridView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
       this.dataGridView.SelectionChanged += new EventHandler(this.dataGridView_SelectionChanged);
+      this.dataGridView.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(this.dataGridView_DataBindingComplete);
       // 
       // clmCloudTypeImage
       // 

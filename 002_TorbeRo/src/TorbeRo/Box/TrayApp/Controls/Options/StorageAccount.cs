@@ -156,6 +156,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
             } else {
                 ProductSettings.Instance.PairSettings[0] = pairSettings;
             }
+            ProductSettings.Instance.OnPairSettingsCollectionChanged();
 
 
             // Accounts are saved before settings, so the pair is never saved pointing at an

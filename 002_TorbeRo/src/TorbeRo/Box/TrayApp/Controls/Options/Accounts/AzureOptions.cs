@@ -178,6 +178,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
             resources.ApplyResources(chkDevelopmentStorage, "chkDevelopmentStorage");
             chkDevelopmentStorage.Name = "chkDevelopmentStorage";
             chkDevelopmentStorage.UseVisualStyleBackColor = true;
+            chkDevelopmentStorage.CheckedChanged += textBox_TextChanged;
             // 
             // txtSharedKey
             // 
