@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using Xunit;
+
+// The program keeps its settings and engine state in statics: test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TorbeRo.Tests
 {
