@@ -215,7 +215,9 @@ namespace TorbeRo.Shared.Controls.Activation
             // 
             // lnkProxy
             // 
-            this.lnkProxy.Dock = System.Windows.Forms.DockStyle.Fill;
+            // Sized to its text: Mono draws no text for a right-aligned LinkLabel wider than it.
+            this.lnkProxy.AutoSize = true;
+            this.lnkProxy.Dock = System.Windows.Forms.DockStyle.Right;
             this.lnkProxy.ImeMode = System.Windows.Forms.ImeMode.NoControl;
             this.lnkProxy.Location = new System.Drawing.Point(289, 0);
             this.lnkProxy.Margin = new System.Windows.Forms.Padding(0);
