@@ -166,6 +166,7 @@ namespace StringTables
         public static string StringEntry138() => "{0:0.##} {1}";
         public static string StringEntry139() => "B KB MB GB TB";
         public static string StringEntry140() => "The sync cycle failed: {0}";
+        public static string StringEntry141() => "The storage folder of the folder pair {0} lost its sync marker: the pair is paused so that its local files are not deleted.";
 
         public static string StringEntry252() => "OK";
         public static string StringEntry284() => " sec";
