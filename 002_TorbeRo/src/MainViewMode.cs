@@ -16,6 +16,10 @@ public class MainViewMode : TrayModeBase {
         if (host.IsFirstRun) {
             host.ShowMaintenanceDialog(true);
         }
+        // A licensed start without accounts or folders opens the options on the setup page.
+        if (host.NeedsSetup) {
+            host.ShowFirstRunOptions();
+        }
         host.InitializeSyncEngine(false);
 	}
 
