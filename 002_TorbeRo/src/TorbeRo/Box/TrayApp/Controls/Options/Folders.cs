@@ -95,7 +95,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         private void FillFoldersList()
         {
-            // The grid is cleared and Edit/Remove stay off until a row is selected again.
+            // The grid is cleared and the row buttons stay off until a row is selected again.
             m_dataSource.Clear();
             EnableButtonsForSelectedDrive(false);
             foreach (PairSettings pairSettings in ProductSettings.Instance.PairSettings)
@@ -121,6 +121,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             }
             dataGridView.DataSource = m_dataSource;
             dataGridView_DataBindingComplete(this, null);
+            // The buttons follow the selection the grid ends with (Mono may drop it silently).
+            dataGridView_SelectionChanged(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -140,13 +142,14 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         }
 
         /// <summary>
-        /// This covers only Edit and Remove. Enable, Disable and Sync follow the pair's Active flag
-        /// in the selection handler.
+        /// Every button that acts on the selected row; with a row selected, Enable, Disable and
+        /// Sync then follow the pair's Active flag in the selection handler.
         /// </summary>
         void EnableButtonsForSelectedDrive(bool enabled)
         {
             btnEdit.Enabled = enabled;
             btnRemove.Enabled = enabled;
+            btnEnable.Enabled = btnDisable.Enabled = btnSync.Enabled = btnExplore.Enabled = enabled;
         }
 
         private void EnablePair(DataGridViewRow dataRow, bool enable)
@@ -254,7 +257,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                 return;
             }
             DataGridViewRow dataRow = dataGridView.SelectedRows[0];
-            btnEdit.Enabled = btnRemove.Enabled = true;
+            btnEdit.Enabled = btnRemove.Enabled = btnExplore.Enabled = true;
             PairSettings pairSettings = (PairSettings)dataRow.Cells["Settings"].Value;
             btnEnable.Enabled = !pairSettings.Active;
             btnDisable.Enabled = pairSettings.Active;
