@@ -234,6 +234,33 @@ namespace TorbeRo.Tests
         }
 
         [Fact]
+        public void APairThatFailsMidwayLetsItsQueuedTransfersFinishAndTheNextCycleRuns()
+        {
+            string local;
+            string remote = AddLocalPair(out local);
+            for (int i = 0; i < 30; i++)
+                Write(local, "a" + i + ".txt", "a");
+            // A folder on one side and a file of its name on the other: the a*.txt uploads and the
+            // download of d are queued, then the upload into d fails the pair.
+            Write(local, "d/in.txt", "in d");
+            Write(remote, "d", "a file");
+            AppState engine = NewEngine();
+            Assert.Equal(2, Cycle(engine).Faults);
+
+            File.Delete(Path.Combine(remote, "d"));
+            // The next cycle, as the timer starts it, runs to its end.
+            bool done = false;
+            engine.SynchronizationCompletedEvent += (s, e) => done = true;
+            engine.ApplySyncType(ManualAuto.Automatic);
+            Assert.True(WaitFor(() => done, 10000));
+            engine.ApplySyncType(ManualAuto.Manual);
+            Assert.Equal("in d", Read(remote, "d/in.txt"));
+            // The download of d that could not be placed left no file under its temporary name.
+            Assert.Equal(31, Directory.GetFiles(local, "*", SearchOption.AllDirectories).Length);
+            Assert.Equal(31, Directory.GetFiles(remote, "*", SearchOption.AllDirectories).Length);
+        }
+
+        [Fact]
         public void HistoryComesBackAfterARestart()
         {
             string local;

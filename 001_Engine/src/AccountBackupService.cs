@@ -50,7 +50,7 @@ public static class AccountBackupService
             // Account ID and bucket name are read from the first registered account; with no
             // account configured the indexer throws and the failure is reported through the
             // returned message.
-            var request = new ReportUsageRequest() { OwnerID = new Guid(Resources.SGOwnerID), UserEmail = email, Password = password, StorageProvider = TorbeRo.Box.Engine.MBSEndUser2.CloudStorageProvider.SkyBack, DecryptedHID = LicenseService.GetProductId(), UsedSpace = usedSpace, AccountID = new Guid(ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.AccountID), BackupPrefix = ProductSettings.Instance.CommonOptions.Prefix, BucketName = ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.BucketName, BuildType = LicenseService.GetBuildType(), BuildVersion = ProductSettings.Version, ComputerName = Environment.MachineName};
+            var request = new ReportUsageRequest() { OwnerID = new Guid(Resources.SGOwnerID), UserEmail = email, Password = password, StorageProvider = TorbeRo.Box.Engine.MBSEndUser2.CloudStorageProvider.SkyBack, DecryptedHID = LicenseService.GetProductId(), UsedSpace = usedSpace, AccountID = new Guid(ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.AccountID), BackupPrefix = ProductSettings.Instance.CommonOptions.Prefix, BucketName = ProductSettings.RegisteredAccounts.CBSettingsCollection[0].Settings.SGSettings.BucketName, BuildType = LicenseService.GetBuildType(), BuildVersion = LicenseService.GetLicenseKey(), ComputerName = Environment.MachineName};
             service.ReportUsageStat(request);
         }
         catch (Exception ex)

@@ -54,7 +54,7 @@ public class LicenseManager
 		string error;
 		LicenseState state = ActivateViaNetwork(activationKey, email, out error);
 		ex = state.IsValid ? null : new UnauthorizedAccessException(error);
-		return state.IsValid ? new CheckLicenseResponse() : null;
+		return state.IsValid ? new CheckLicenseResponse { Result = true, BuildType = GetBuildType(), Message = state.Message } : null;
 	}
 
 	public MBSBuildType GetBuildType()

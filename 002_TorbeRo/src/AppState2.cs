@@ -106,7 +106,7 @@ public static class AppState2
         if (_notified == Status)
             return;
         _notified = Status;
-        if (Status == AppStatus.TrialRunning && FeatureFlags.ShowBalloons() && ProductSettings.Instance.CommonOptions.Performance.ShowBalloon)
+        if (Status == AppStatus.TrialRunning && FeatureFlags.ShowBalloons())
             host.TrayIcon.ShowBalloonTip(5000, ProductSettings.ProductName, String.Format(Resources.strTrialVersionDaysLeft, LicenseManager<HardwareInfo>.E()), ToolTipIcon.Info);
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for the OAuth 2.0 token services of Google, Microsoft (OneDrive) and Amazon (Login
 // with Amazon). Those sign-in services can't be reached here, so the token exchange and the
-// revocation run locally: a token is derived from the client id, secret and authorisation code
-// it is given, and the signed-in account is the local user.
+// revocation run locally: a refresh token is derived from the client id, secret and authorisation
+// code it is given, and the signed-in account is the local user.
 using System;
 using System.Net;
 using System.Security.Cryptography;
@@ -13,12 +13,11 @@ public abstract class AuthFlowBase
   protected abstract AuthToken CreateToken();
 
   /// <summary>
-  /// Exchanges an authorisation code for an access and a refresh token.
+  /// Exchanges an authorisation code for a refresh token.
   /// </summary>
   public AuthToken RequestToken(string clientId, string secretKey, string code, IWebProxy proxy)
   {
     AuthToken token = CreateToken();
-    token.AccessToken = Hash("access", clientId, secretKey, code);
     token.RefreshToken = Hash("refresh", clientId, secretKey, code);
     token.EMail = Environment.UserName + "@" + Environment.MachineName;
     return token;

@@ -4,8 +4,6 @@ namespace TorbeRo.GoogleClient.Data
 {
   public class AuthToken
   {
-    public string AccessToken { get; set; }
-
     public string RefreshToken { get; set; }
 
     /// <summary>

@@ -217,16 +217,16 @@ namespace TorbeRo.Client.Command
                     else
                         TransferCodec.Encode(input, output, encryption, limit);
                 }
+                if (writePath != finalPath)
+                    to.Move(writePath, finalPath);
             }
             catch (Exception)
             {
-                // A half-written download is not left behind under its temporary name.
+                // A half-written (or unplaceable) download is not left behind under its temporary name.
                 if (writePath != finalPath && to.GetFile(writePath).Exists())
                     to.Delete(to.GetFile(writePath), true);
                 throw;
             }
-            if (writePath != finalPath)
-                to.Move(writePath, finalPath);
         }
     }
 

@@ -11,38 +11,15 @@ namespace TorbeRo.Box.Engine.MBSEndUser2 {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Web.Services.WebServiceBindingAttribute(Name="EndUser2Soap", Namespace="http://mbs.vendor.example/v2")]
     public class EndUser2 : System.Web.Services.Protocols.SoapHttpClientProtocol {
-        private System.Threading.SendOrPostCallback GetBackupDestinationsOperationCompleted;
-
-        private System.Threading.SendOrPostCallback CheckUserLicenseOperationCompleted;
-
         public EndUser2() {
             this.Url = ProductSettings.WebServiceUrlEndUser;
         }
-
-        public event GetBackupDestinationsCompletedEventHandler GetBackupDestinationsCompleted;
-
-        public event CheckUserLicenseCompletedEventHandler CheckUserLicenseCompleted;
 
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://mbs.vendor.example/v2/GetBackupDestinations", RequestNamespace="http://mbs.vendor.example/v2", ResponseNamespace="http://mbs.vendor.example/v2", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public BackupDestinationResponse GetBackupDestinations(BackupDestinationRequest request) {
             object[] results = this.Invoke("GetBackupDestinations", new object[] {
                         request});
             return ((BackupDestinationResponse)(results[0]));
-        }
-
-        public void GetBackupDestinationsAsync(BackupDestinationRequest request, object userState) {
-            if ((this.GetBackupDestinationsOperationCompleted == null)) {
-                this.GetBackupDestinationsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetBackupDestinationsOperationCompleted);
-            }
-            this.InvokeAsync("GetBackupDestinations", new object[] {
-                        request}, this.GetBackupDestinationsOperationCompleted, userState);
-        }
-
-        private void OnGetBackupDestinationsOperationCompleted(object arg) {
-            if ((this.GetBackupDestinationsCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetBackupDestinationsCompleted(this, new GetBackupDestinationsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
         }
 
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://mbs.vendor.example/v2/ReportUsageStat", RequestNamespace="http://mbs.vendor.example/v2", ResponseNamespace="http://mbs.vendor.example/v2", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
@@ -56,25 +33,6 @@ namespace TorbeRo.Box.Engine.MBSEndUser2 {
             object[] results = this.Invoke("CheckUserLicense", new object[] {
                         request});
             return ((CheckLicenseResponse)(results[0]));
-        }
-
-        public void CheckUserLicenseAsync(CheckLicenseRequest request, object userState) {
-            if ((this.CheckUserLicenseOperationCompleted == null)) {
-                this.CheckUserLicenseOperationCompleted = new System.Threading.SendOrPostCallback(this.OnCheckUserLicenseOperationCompleted);
-            }
-            this.InvokeAsync("CheckUserLicense", new object[] {
-                        request}, this.CheckUserLicenseOperationCompleted, userState);
-        }
-
-        private void OnCheckUserLicenseOperationCompleted(object arg) {
-            if ((this.CheckUserLicenseCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CheckUserLicenseCompleted(this, new CheckUserLicenseCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-
-        public new void CancelAsync(object userState) {
-            base.CancelAsync(userState);
         }
     }
 
@@ -181,10 +139,4 @@ namespace TorbeRo.Box.Engine.MBSEndUser2 {
     public enum CloudStorageProvider {
         SkyBack,
     }
-
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.34209")]
-    public delegate void GetBackupDestinationsCompletedEventHandler(object sender, GetBackupDestinationsCompletedEventArgs e);
-
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.34209")]
-    public delegate void CheckUserLicenseCompletedEventHandler(object sender, CheckUserLicenseCompletedEventArgs e);
 }

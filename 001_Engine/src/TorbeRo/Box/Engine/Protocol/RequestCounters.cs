@@ -1,15 +1,12 @@
-using System.Collections.Generic;
-
 namespace TorbeRo.Box.Engine.Protocol
 {
     /// <summary>
-    /// Counts the requests made per operation name; the Diagnostic dialog reloads (restarts) the
-    /// count when it shows the counters.
+    /// The request counters the Diagnostic dialog reloads when it shows them. No request is
+    /// counted in this build, so there is nothing to reload.
     /// </summary>
     public class RequestCounters
     {
         private static readonly RequestCounters m_instance = new RequestCounters();
-        private readonly Dictionary<string, long> m_counts = new Dictionary<string, long>();
 
         public static RequestCounters Instance
         {
@@ -18,10 +15,6 @@ namespace TorbeRo.Box.Engine.Protocol
 
         public void Reload()
         {
-            lock (m_counts)
-            {
-                m_counts.Clear();
-            }
         }
     }
 }

@@ -10,20 +10,16 @@ namespace TorbeRo.Box.TrayApp.Controls
 {
     /// <summary>
     /// Picks the bucket (container) of an account: the name can be typed, or chosen from the
-    /// buckets the storage lists when the list is opened, or created through the create item.
-    /// The list is read again after Init, since the credentials may have changed.
+    /// buckets the storage lists when the list is opened. The list is read again after Init,
+    /// since the credentials may have changed. Its only host turns bucket creation off, so no
+    /// create item is offered.
     /// </summary>
     [System.Reflection.Obfuscation(Exclude = true)]
     public class SelectBucket : UserControl
     {
-        private const string CreateItemPrefix = "[+] ";
         private SolleToAccountSettings m_settings;
         private bool m_isLoaded;
         private bool m_skipChanged;
-        private bool m_allowCreateBucket;
-        private string m_createBucketString;
-        private string m_specifyBucketString;
-        private string m_typedName = string.Empty;
         private BackgroundWorker m_worker;
 
         private IContainer components = null;
@@ -45,19 +41,13 @@ namespace TorbeRo.Box.TrayApp.Controls
 
         public string SpecifyBucketString
         {
-            set { m_specifyBucketString = lblHint.Text = value; }
+            set { lblHint.Text = value; }
         }
 
-        public string CreateBucketString
-        {
-            set { m_createBucketString = value; }
-        }
+        public string CreateBucketString { get; set; }
 
         [DefaultValue(false)]
-        public bool AllowCreateBucket
-        {
-            set { m_allowCreateBucket = value; }
-        }
+        public bool AllowCreateBucket { get; set; }
 
         public bool IsValid
         {
@@ -67,7 +57,7 @@ namespace TorbeRo.Box.TrayApp.Controls
         [Browsable(false)]
         public string BucketName
         {
-            get { return cmbBucket.Text.StartsWith(CreateItemPrefix) ? string.Empty : cmbBucket.Text.Trim(); }
+            get { return cmbBucket.Text.Trim(); }
         }
 
         public void Init(SolleToAccountSettings settings)
@@ -98,11 +88,6 @@ namespace TorbeRo.Box.TrayApp.Controls
             {
                 Changed(this, EventArgs.Empty);
             }
-        }
-
-        private StorageBase GetClient()
-        {
-            return CloudConnectionFactory.Create(m_settings.Settings).GetClient();
         }
 
         private void cmbBucket_DropDown(object sender, EventArgs e)
@@ -155,49 +140,12 @@ namespace TorbeRo.Box.TrayApp.Controls
                 }
                 m_isLoaded = true;
             }
-            if (m_allowCreateBucket && !string.IsNullOrEmpty(m_createBucketString))
-            {
-                cmbBucket.Items.Add(CreateItemPrefix + m_createBucketString);
-            }
             cmbBucket.Text = text;
             m_skipChanged = false;
         }
 
-        private void cmbBucket_SelectedIndexChanged(object sender, EventArgs e)
+        private void cmbBucket_Changed(object sender, EventArgs e)
         {
-            var item = cmbBucket.SelectedItem as string;
-            if (item == null || !item.StartsWith(CreateItemPrefix))
-            {
-                OnChanged();
-                return;
-            }
-            // The create item makes the name typed last as a new bucket of the account.
-            string name = m_typedName;
-            m_skipChanged = true;
-            cmbBucket.SelectedIndex = -1;
-            cmbBucket.Text = name;
-            m_skipChanged = false;
-            if (name.Length == 0)
-            {
-                lblHint.Text = m_specifyBucketString;
-                return;
-            }
-            try
-            {
-                GetClient().GetFolder(name, true);
-                m_isLoaded = false;
-                OnChanged();
-            }
-            catch (Exception ex)
-            {
-                LogFacade.LogError("Create bucket error.", ex);
-                MessageBox.Show(FindForm(), ex.Message, m_createBucketString, MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-        }
-
-        private void cmbBucket_TextChanged(object sender, EventArgs e)
-        {
-            if (!cmbBucket.Text.StartsWith(CreateItemPrefix)) m_typedName = BucketName;
             OnChanged();
         }
 
@@ -232,8 +180,8 @@ namespace TorbeRo.Box.TrayApp.Controls
             this.cmbBucket.Size = new System.Drawing.Size(318, 21);
             this.cmbBucket.TabIndex = 0;
             this.cmbBucket.DropDown += new EventHandler(this.cmbBucket_DropDown);
-            this.cmbBucket.SelectedIndexChanged += new EventHandler(this.cmbBucket_SelectedIndexChanged);
-            this.cmbBucket.TextChanged += new EventHandler(this.cmbBucket_TextChanged);
+            this.cmbBucket.SelectedIndexChanged += new EventHandler(this.cmbBucket_Changed);
+            this.cmbBucket.TextChanged += new EventHandler(this.cmbBucket_Changed);
             // 
             // lblHint
             // 

@@ -69,9 +69,6 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             InitializeComponent();
             // OK closes the dialog only after every page applied, so it must not close by itself.
             btnOK.DialogResult = DialogResult.None;
-            // The MBS page compares against the credentials as they were when the dialog opened.
-            OptionsState.OldValueEmail = ProductSettings.Instance.CommonOptions.MBSEmail;
-            OptionsState.OldValuePassword = ProductSettings.Instance.CommonOptions.MBSPassword;
             CreatePages();
         }
 

@@ -14,16 +14,11 @@ namespace TorbeRo.Box.TrayApp.WebServices {
     [System.Web.Services.WebServiceBindingAttribute(Name="ReportIssueSoap", Namespace="http://tempuri.org/")]
     public partial class ReportIssue : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
-        private System.Threading.SendOrPostCallback SubmitNotRegistered4OperationCompleted;
-        
         /// <remarks/>
         public ReportIssue() {
             this.Url = TorbeRo.Box.Engine.ProductSettings.ReportIssueServiceUrl;
             this.AllowAutoRedirect = true;
         }
-        
-        /// <remarks/>
-        public event SubmitNotRegistered4CompletedEventHandler SubmitNotRegistered4Completed;
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SubmitNotRegistered4", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
@@ -40,35 +35,6 @@ namespace TorbeRo.Box.TrayApp.WebServices {
                         activateKey});
             pCode = ((int)(results[1]));
             return ((bool)(results[0]));
-        }
-        
-        /// <remarks/>
-        public void SubmitNotRegistered4Async(string productId, string version, string contactEmail, string contactName, string description, bool includeLogs, string base64Log, string machineId, string activateKey, object userState) {
-            if ((this.SubmitNotRegistered4OperationCompleted == null)) {
-                this.SubmitNotRegistered4OperationCompleted = new System.Threading.SendOrPostCallback(this.OnSubmitNotRegistered4OperationCompleted);
-            }
-            this.InvokeAsync("SubmitNotRegistered4", new object[] {
-                        productId,
-                        version,
-                        contactEmail,
-                        contactName,
-                        description,
-                        includeLogs,
-                        base64Log,
-                        machineId,
-                        activateKey}, this.SubmitNotRegistered4OperationCompleted, userState);
-        }
-        
-        private void OnSubmitNotRegistered4OperationCompleted(object arg) {
-            if ((this.SubmitNotRegistered4Completed != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.SubmitNotRegistered4Completed(this, new SubmitNotRegistered4CompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
-        public new void CancelAsync(object userState) {
-            base.CancelAsync(userState);
         }
     }
 }
