@@ -155,8 +155,8 @@ namespace TorbeRo.Box.TrayApp.Controls
             lock (historyUpdateLock)
             {
                 HistoryLog history = HistoryLog.The(AppState.File);
-                // Each new item is inserted above the others, so a log of items A,B,C gives rows
-                // C,B,A.
+                // New items go in above the rows already shown, newest first, so a log of items
+                // A,B,C gives rows C,B,A.
                 for (int i = history.HistoryItems.Count - 1; i >= 0; i--)
                 {
                     if (history.HistoryItems[i].IsNew == true)
@@ -183,14 +183,15 @@ namespace TorbeRo.Box.TrayApp.Controls
                         else if (eventName == Resources.strHistoryEvent9)
                             imgIdx = 8;
 
-                        lvHistory.Items.Insert(0, GetFilename(history.HistoryItems[i].Name));
-                        lvHistory.Items[0].ImageIndex = imgIdx;
-                        lvHistory.Items[0].ToolTipText = (!string.IsNullOrEmpty(history.HistoryItems[i].Path) ? Resources.strPath + history.HistoryItems[i].Path + Resources.strHistoryToolTip : Resources.strHistoryToolTip1) + history.HistoryItems[i].Name;
-                        lvHistory.Items[0].SubItems.Add((history.HistoryItems[i].Time));
+                        int row = history.HistoryItems.Count - 1 - i;
+                        lvHistory.Items.Insert(row, GetFilename(history.HistoryItems[i].Name));
+                        lvHistory.Items[row].ImageIndex = imgIdx;
+                        lvHistory.Items[row].ToolTipText = (!string.IsNullOrEmpty(history.HistoryItems[i].Path) ? Resources.strPath + history.HistoryItems[i].Path + Resources.strHistoryToolTip : Resources.strHistoryToolTip1) + history.HistoryItems[i].Name;
+                        lvHistory.Items[row].SubItems.Add((history.HistoryItems[i].Time));
                         history.HistoryItems[i].IsNew = false;
-                        // Keeps the list below HistoryLog.HistorySizeMax by dropping the oldest
-                        // row after each insert.
-                        if (lvHistory.Items.Count >= HistoryLog.HistorySizeMax)
+                        // Keeps one row per log entry, at most HistoryLog.HistorySizeMax, by
+                        // dropping the oldest row.
+                        if (lvHistory.Items.Count > HistoryLog.HistorySizeMax)
                         {
                             lvHistory.Items.RemoveAt(lvHistory.Items.Count - 1);
                         }
