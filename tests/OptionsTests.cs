@@ -299,6 +299,72 @@ namespace TorbeRo.Tests
         }
 
         [Fact]
+        public void ImportSyncFoldersAddsTheOtherFilesNewPairsAndRefusesAnUnreadableFile()
+        {
+            var account = new SolleToAccountSettings { Settings = new S3Settings { Name = "Import account", AWSKey = "k", AWSSecret = "s" }, BucketName = "imports" };
+            ProductSettings.RegisteredAccounts.CBSettingsCollection.Add(account);
+            var here = new PairSettings { Name = "Here", LocalFolder = TestEnv.NewFolder("import-here"), AccountID = new Guid(account.Settings.ID) };
+            ProductSettings.Instance.PairSettings.Add(here);
+            var folders = Page<Folders>(OpenOptions());
+            var grid = Find<DataGridView>(folders, "dataGridView");
+            int rows = grid.Rows.Count;
+
+            // The other installation's own settings file: a pair on a folder already paired here is skipped.
+            var other = new ProductSettings();
+            other.PairSettings.Add(new PairSettings { Name = "Same", LocalFolder = here.LocalFolder, AccountID = here.AccountID });
+            other.PairSettings.Add(new PairSettings { Name = "New", LocalFolder = TestEnv.NewFolder("import-new"), AccountID = here.AccountID });
+            string file = Path.Combine(TestEnv.NewFolder("import"), "settings.xml");
+            File.WriteAllText(file, Serialize(other), System.Text.Encoding.Unicode);
+            folders.ImportSyncFolders(file);
+            var stored = ProductSettings.Load(ProductSettings.ProductSettingsFullPath).PairSettings.Where(p => p.AccountID == here.AccountID);
+            Assert.Equal(new[] { "Here", "New" }, stored.Select(p => p.Name));
+            Assert.Equal(rows + 1, grid.Rows.Count);
+
+            string error = null;
+            File.WriteAllText(file, "not a settings file");
+            Drive(() => folders.ImportSyncFolders(file), () =>
+            {
+                var form = Application.OpenForms.OfType<ErrorForm>().FirstOrDefault(f => f.Visible);
+                if (form == null) return false;
+                error = Find<Label>(form, "errorMessageLabel").Text;
+                form.Close();
+                return true;
+            });
+            Assert.Equal(Resources.strErrorImportingSyncFolders, error);
+            Assert.Equal(2, ProductSettings.Instance.PairSettings.Count(p => p.AccountID == here.AccountID));
+        }
+
+        [Fact]
+        public void TheFirstAccountMadeOnTheAccountsPageRefreshesTheTrayStatus()
+        {
+            ProductSettings.RegisteredAccounts.CBSettingsCollection.Clear();
+            var context = new TrayApplicationContext();
+            try
+            {
+                Assert.Equal(AppStatus.NotConfigured, AppState2.Status);
+                // The tray opened the options itself; the account dialog saves the account at once.
+                var dialog = Application.OpenForms.OfType<OptionsDialog>().Single();
+                WaitForPages(dialog);
+                Drive(() => Click(Page<RegisteredAccounts>(dialog), "btnAdd"), () => ClickOk<AddStorageAccount>(add =>
+                {
+                    Find<TextBox>(add, "txtName").Text = "First";
+                    Find<TextBox>(add, "txtAccessKey").Text = "AKIATEST";
+                    Find<TextBox>(add, "txtSecurityKey").Text = "secret";
+                    Find<ComboBox>(add, "cmbBucket").Text = "first";
+                }));
+                Assert.Equal(AppStatus.NotConfigured, AppState2.Status);
+                Click(dialog, "btnOK");
+                Assert.Equal(AppStatus.Unregistered, AppState2.Status);
+                Assert.Empty(Application.OpenForms.OfType<OptionsDialog>());
+            }
+            finally
+            {
+                context.OnExitClicked(null, EventArgs.Empty);
+                AppState2.Refresh(AuthMode.Silent);
+            }
+        }
+
+        [Fact]
         public void AdvancedPageStaysOffWithoutAProLicence()
         {
             var advanced = Page<AdvancedOptions>(OpenOptions());
@@ -324,6 +390,11 @@ namespace TorbeRo.Tests
         {
             var dialog = new OptionsDialog();
             dialog.Show();
+            return WaitForPages(dialog);
+        }
+
+        private static OptionsDialog WaitForPages(OptionsDialog dialog)
+        {
             // Some pages report IsInit before their stored values are loaded: wait for the loads.
             var loaded = typeof(BaseOptions).GetField("m_isInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             var pages = All<BaseOptions>(dialog).ToList();

@@ -161,6 +161,40 @@ namespace TorbeRo.Tests
         }
 
         [Fact]
+        public void SyncNowOnTheFoldersPageRunsACycleOfTheTraysEngineOnlyWhenTheStatusAllows()
+        {
+            // The page loads come back through the UI thread's context.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            string docs = TestEnv.NewFolder("tray-now");
+            File.WriteAllText(Path.Combine(docs, "a.txt"), "a");
+            AddPair("Now", docs, true);
+            context.NeedsSetup = false;
+            int cycles = 0;
+            Engine.SynchronizationCompletedEvent += (s, e) => Interlocked.Increment(ref cycles);
+            context.ShowOptionsDialog(OptionsDialog.Page.Folders);
+            var grid = Find<DataGridView>(Application.OpenForms.OfType<OptionsDialog>().Single().Controls.Find("Folders", true).OfType<TorbeRo.Box.TrayApp.Controls.Options.Folders>().Single(), "dataGridView");
+            for (int i = 0; i < 400 && grid.Rows.Count == 0; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            grid.Rows[0].Selected = true;
+            var sync = Find<Button>(grid.Parent, "btnSync");
+
+            // Unregistered (the refusing licence) keeps sync off.
+            sync.PerformClick();
+            Thread.Sleep(500);
+            Assert.Equal(0, cycles);
+
+            SwitchTo(AppStatus.Paused, "Paused by test");
+            sync.PerformClick();
+            for (int i = 0; i < 400 && cycles == 0; i++)
+                Thread.Sleep(10);
+            Assert.Equal(1, cycles);
+            Assert.True(File.Exists(Path.Combine(account.BucketName, "Now", "a.txt")));
+        }
+
+        [Fact]
         public void SyncFoldersMenuListsEachPairAndStopsOrActivatesIt()
         {
             var folders = context.TrayMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == Resources.strSyncFoldersMenuItemText);

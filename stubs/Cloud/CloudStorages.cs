@@ -30,17 +30,16 @@ public abstract class CloudStandInStorage : StorageBase
 		return path.Length == 0 ? RootFolder : Path.Combine(RootFolder, path);
 	}
 
+	/// <summary>The service is always up: its root folder is made on first use.</summary>
 	public override StorageFolder GetRootFolder()
 	{
-		return GetFolder(string.Empty, false);
+		return GetFolder(string.Empty, true);
 	}
 
-	/// <summary>The service is always up: its root folder is made on first contact.</summary>
 	public override void CheckConnection(ISyncLock sync)
 	{
 		if (settings.SGSettings == null && !HasCredentials())
 			throw new Status403Exception("Access denied: the account's credentials are missing.");
-		Directory.CreateDirectory(RootFolder);
 		base.CheckConnection(sync);
 	}
 

@@ -57,6 +57,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
         private LoggingOptions m_loggingOptions;
         private HistoryView m_historyView;
         private Page m_selectedPage = Page.NoPage;
+        private bool m_hadAccount = ProductSettings.RegisteredAccounts.CBSettingsCollection.Count > 0;
 
         private IContainer components = null;
         private TabControl tabControl;
@@ -197,6 +198,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             {
                 AppState.NotifySettingsChanged(true);
             }
+            HandOnFirstAccount();
             btnApply.Enabled = false;
             return true;
         }
@@ -206,8 +208,21 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             btnApply.Enabled = true;
         }
 
+        /// <summary>
+        /// The first account, made on the Accounts page or from the Sync folders page (both save
+        /// it at once), is handed on as the account page hands on its own.
+        /// </summary>
+        private void HandOnFirstAccount()
+        {
+            if (!m_hadAccount && ProductSettings.RegisteredAccounts.CBSettingsCollection.Count > 0)
+            {
+                accountPage_AccountSettingsChanged(this, EventArgs.Empty);
+            }
+        }
+
         private void accountPage_AccountSettingsChanged(object sender, EventArgs e)
         {
+            m_hadAccount = true;
             if (CredosHasBeenChanged != null)
             {
                 CredosHasBeenChanged(this, EventArgs.Empty);
@@ -239,6 +254,12 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             }
             DialogResult = DialogResult.Cancel;
             Close();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            HandOnFirstAccount();
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -247,6 +247,16 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         
         private void btnSync_Click(object sender, EventArgs e)
         {
+            // No cycle while the tray keeps sync off for want of a licence or a configuration.
+            switch (AppState2.Status)
+            {
+                case AppStatus.Unregistered:
+                case AppStatus.LicenseExpired:
+                case AppStatus.LicenseReleased:
+                case AppStatus.NotConfigured:
+                    return;
+            }
+            AppState.SyncNow();
         }
 
         private void dataGridView_SelectionChanged(object sender, EventArgs e)
@@ -267,6 +277,37 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         private void lnkImportSyncFolders_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
+            using (var dlg = new OpenFileDialog { Filter = Resources.strConfigFileFilter })
+            {
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                    ImportSyncFolders(dlg.FileName);
+            }
+        }
+
+        /// <summary>
+        /// Adds the pairs of another installation's settings file, except those whose local folder
+        /// is already a pair here, and saves them.
+        /// </summary>
+        internal void ImportSyncFolders(string fileName)
+        {
+            ProductSettings imported;
+            try
+            {
+                imported = ProductSettings.Load(fileName);
+            }
+            catch (Exception ex)
+            {
+                LogFacade.LogError(String.Format("Import sync folders. Path='{0}'", fileName), ex);
+                ErrorForm.ShowErrorDialog(this, Resources.strErrorImportingSyncFolders, ex);
+                return;
+            }
+            foreach (PairSettings pairSettings in imported.PairSettings)
+            {
+                if (!ProductSettings.Instance.PairSettings.Exists(p => p.LocalFolder == pairSettings.LocalFolder))
+                    ProductSettings.Instance.PairSettings.Add(pairSettings);
+            }
+            ProductSettings.SettingsSave();
+            FillFoldersList();
         }
 
         protected override void Dispose(bool disposing)
