@@ -127,6 +127,23 @@ namespace TorbeRo.Tests
         }
 
         [Fact]
+        public void TheBusyOverlayPlacesItsTextByItsAlignment()
+        {
+            using (var dialog = UiHelpers.CreateAlternateActivationDialog())
+            {
+                dialog.Show();
+                var overlay = Find<BlockOverlay>(dialog, "blockControl");
+                overlay.Visible = true;
+                overlay.Text = "Working";
+                Func<System.Drawing.Rectangle> bounds = () => (System.Drawing.Rectangle)typeof(BlockOverlay).GetField("textBounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(overlay);
+                Assert.Equal(0, bounds().Y);
+
+                overlay.TextAlignment = System.Drawing.ContentAlignment.BottomCenter;
+                Assert.Equal(overlay.ClientSize.Height - bounds().Height, bounds().Y);
+            }
+        }
+
+        [Fact]
         public void ReleaseWithoutActiveLicenceEndsAtNotActive()
         {
             Assert.False(LicenseManager<HardwareInfo>.IsActive());

@@ -257,6 +257,8 @@ namespace TorbeRo.Tests
             Assert.IsType<S3Settings>(stored.Settings);
             Assert.Equal("options-bucket", stored.BucketName);
             Assert.Equal("secret", ((S3Settings)stored.Settings).AWSSecret);
+            // The large account images hold one image per provider.
+            Assert.Equal(TorbeRo.Box.TrayApp.Utils.CloudStorageHelper.StoragesResources.Count, TorbeRo.Box.TrayApp.Utils.CloudStorageHelper.ImageList32.Images.Count);
         }
 
         [Fact]

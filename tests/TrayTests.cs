@@ -291,6 +291,17 @@ namespace TorbeRo.Tests
             Assert.True(shown);
             Assert.False(timer.Enabled);
             Assert.DoesNotContain(context.TrayIcon.Icon, frames);
+
+            // Turned off while the frames play, the icon goes back to the idle one at once.
+            System.Drawing.Icon idle = context.TrayIcon.Icon;
+            context.TrayIconHelper.Start();
+            for (int i = 0; i < 40 && !frames.Contains(context.TrayIcon.Icon); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            context.TrayIconHelper.SetAnimating(false);
+            Assert.Same(idle, context.TrayIcon.Icon);
         }
     }
 }

@@ -104,6 +104,28 @@ namespace TorbeRo.Tests
         }
 
         [Fact]
+        public void AReportThatLeavesOutTheLogsIsSentWithoutAttachment()
+        {
+            int before = ReportFolders().Length;
+            var reporter = new IssueReporter();
+            IssueReporter.ReportSubmittedEventArgs result = null;
+            reporter.AddCompleted((s, e) => result = e);
+            reporter.SetIsEnabled(true);
+            reporter.SetContactEmail("jane@example.com");
+            reporter.SetIssueDescription("No logs, please.");
+            reporter.SetIncludeLogs(false);
+            reporter.SubmitAsync();
+            for (int i = 0; i < 600 && result == null; i++)
+                Thread.Sleep(50);
+
+            Assert.True(result.GetSucceeded());
+            string folder = ReportFolders().OrderBy(f => int.Parse(Path.GetFileName(f))).Last();
+            Assert.Equal(before + 1, ReportFolders().Length);
+            Assert.Equal("No logs, please.", (string)XElement.Load(Path.Combine(folder, "report.xml")).Element("description"));
+            Assert.False(File.Exists(Path.Combine(folder, "attachment.zip")));
+        }
+
+        [Fact]
         public void DiagnosticChecksItsFieldsBeforeSending()
         {
             var texts = new ComponentResourceManager(typeof(TorbeRo.Shared.Dialogs.Diagnostic));

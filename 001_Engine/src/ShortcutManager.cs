@@ -38,9 +38,9 @@ public class ShortcutManager
         try
         {
             // Flags zero and a null token ask for the current user's folder with default
-            // behaviour. A failing HRESULT does not throw here, so path may be left empty or null
-            // without any log entry.
-            SHGetKnownFolderPath(rfidCSIDL, (uint) 0, IntPtr.Zero, out path);
+            // behaviour. A failing HRESULT does not throw here; it leaves the path empty.
+            if (SHGetKnownFolderPath(rfidCSIDL, (uint) 0, IntPtr.Zero, out path) != 0)
+                path = string.Empty;
         }
         catch (Exception ex)
         {

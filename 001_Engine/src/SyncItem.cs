@@ -36,9 +36,9 @@ public class SyncItem
         return this.item.GetFullPath();
       if (this.IsFile)
         return this.item.GetFullPath();
-      // For folders outside the listed types, the parent's full path is stripped from the item's
-      // full path to leave a relative path. This requires a parent.
-      return this.item.GetFullPath().Replace(this.item.GetParent().GetFullPath(), StringTable.StringEntry107());
+      // For folders outside the listed types, the parent's full path is stripped from the start
+      // of the item's full path to leave a relative path. This requires a parent.
+      return StringTable.StringEntry107() + this.item.GetFullPath().Substring(this.item.GetParent().GetFullPath().Length);
     }
   }
 

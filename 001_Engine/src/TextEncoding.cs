@@ -12,9 +12,11 @@ public class TextEncoding
     public static string ComputeMd5Hex(string value)
     {
         var bytes = Encoding.Unicode.GetBytes(value);
-        var md5 = MD5.Create();
-        var hash = md5.ComputeHash(bytes);
-        return BitConverter.ToString(hash).Replace("-", string.Empty);
+        using (var md5 = MD5.Create())
+        {
+            var hash = md5.ComputeHash(bytes);
+            return BitConverter.ToString(hash).Replace("-", string.Empty);
+        }
     }
 
 	/// <summary>

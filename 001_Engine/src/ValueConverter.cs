@@ -19,9 +19,10 @@ internal static class ValueConverter
         }
         if (value != null && !string.IsNullOrEmpty(value.ToString()))
         {
-            // On a parse failure TryParse sets result to 0, not to the default; "abc" yields 0
-            // while null or "" yields defaultValue.
-            int.TryParse(value.ToString(), out result);
+            // On a parse failure TryParse sets result to 0, so the default is put back; "abc",
+            // null and "" all yield defaultValue.
+            if (!int.TryParse(value.ToString(), out result))
+                result = defaultValue;
         }
         return result;
     }
@@ -58,7 +59,7 @@ internal static class ValueConverter
     public static uint ToUIntOrDefault(object value, uint defaultValue)
     {
         // A boxed long or int is not unboxed here but falls through to text parsing, so "-1" or an
-        // out-of-range value yields 0.
+        // out-of-range value yields defaultValue.
         if (value is uint)
         {
             return (uint)value;
@@ -66,7 +67,8 @@ internal static class ValueConverter
         uint result = defaultValue;
         if (value != null && !string.IsNullOrEmpty(value.ToString()))
         {
-            uint.TryParse(value.ToString(), out result);
+            if (!uint.TryParse(value.ToString(), out result))
+                result = defaultValue;
         }
         return result;
     }
@@ -98,7 +100,8 @@ internal static class ValueConverter
         long result = defaultValue;
         if (value != null && !string.IsNullOrEmpty(value.ToString()))
         {
-            long.TryParse(value.ToString(), out result);
+            if (!long.TryParse(value.ToString(), out result))
+                result = defaultValue;
         }
         return result;
     }
@@ -140,8 +143,9 @@ internal static class ValueConverter
         double result = defaultValue;
         if (value != null && !string.IsNullOrEmpty(value.ToString()))
         {
-            // A failed parse leaves 0, not defaultValue.
-            double.TryParse(value.ToString(), out result);
+            // A failed parse gives defaultValue.
+            if (!double.TryParse(value.ToString(), out result))
+                result = defaultValue;
         }
         return result;
     }
@@ -286,7 +290,7 @@ internal static class ValueConverter
     {
         int? result = null;
         // Negative stored values become null because -1 serves as the null marker; unparsable text
-        // gives 0, not null.
+        // gives null too.
         int number = ToIntOrDefault(value, -1);
         if (number >= 0)
         {

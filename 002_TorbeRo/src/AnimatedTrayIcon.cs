@@ -42,7 +42,8 @@ public class AnimatedTrayIcon
     public void SetAnimating(bool value)
     {
         mVisible = value;
-        if (mVisible && !mAnimationTimer.Enabled)
+        // Turned off while frames play, the idle icon comes back at once.
+        if (!mVisible && mAnimationTimer.Enabled)
         {
             mTrayIconObject.Icon = mIcon;
         }

@@ -60,6 +60,10 @@ public class BlockOverlay : Control
         {
             this.textAlignment = value;
             this.UpdateHorizontalAlignment();
+            this.UpdateTextBounds();
+
+            this.InvalidateParentRegion();
+            this.Invalidate();
         }
     }
 

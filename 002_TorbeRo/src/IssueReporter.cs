@@ -90,10 +90,10 @@ public class IssueReporter
                 }
 
                 string base64Log = null;
-                if (GetIsEnabled())
+                if (GetIncludeLogs())
                 {
-                    // Logs are gathered only when reporting is enabled; otherwise base64Log stays
-                    // null.
+                    // Logs are gathered only when the report includes them; otherwise base64Log
+                    // stays null.
                     logFilePath = LoggingHelpers.DumpLoggedException(LoggingHelpers.LogDirectory, Localization.Messages.GetSendReportPrefix());
 
                     AppLogger.SetLoggingLevel(LoggingLevel.Error);

@@ -143,23 +143,29 @@ internal static class LogFacade
         if (pathsToSave.Count > 0)
         {
             var file = ZipFile.Create(filePath);
-            file.BeginUpdate();
-            // The transform is set so that entries are stored under the file name only, not the
-            // full local path. Two collected files with the same name would collide inside the
-            // archive.
-            file.NameTransform = new FileNameOnlyTransform();
-
-            foreach (var path in pathsToSave)
+            try
             {
-                file.Add(path, path);
-            }
-            // Entries are written only at CommitUpdate. The temporary accounts copy must therefore
-            // still exist at that point, and it is deleted only after Close.
-            file.CommitUpdate();
+                file.BeginUpdate();
+                // The transform is set so that entries are stored under the file name only, not
+                // the full local path. Two collected files with the same name would collide inside
+                // the archive.
+                file.NameTransform = new FileNameOnlyTransform();
 
-            file.Close();
-            if (File.Exists(tempProductSettingsPath))
-                File.Delete(tempProductSettingsPath);
+                foreach (var path in pathsToSave)
+                {
+                    file.Add(path, path);
+                }
+                // Entries are written only at CommitUpdate. The temporary accounts copy must
+                // therefore still exist at that point, and it is deleted only after Close, whether
+                // the archive was written or not.
+                file.CommitUpdate();
+            }
+            finally
+            {
+                file.Close();
+                if (File.Exists(tempProductSettingsPath))
+                    File.Delete(tempProductSettingsPath);
+            }
 
             return true;
         }

@@ -880,6 +880,7 @@ public class TrayApplicationContext : ApplicationContext
 			switch (AppState2.Status)
 			{
 				case AppStatus.NotConfigured:
+				case AppStatus.WarningStopped:
 				case AppStatus.TrialStopped:
 				case AppStatus.Stopped:
 					ShowOptionsDialog(OptionsDialog.Page.NoPage);

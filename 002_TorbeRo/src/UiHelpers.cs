@@ -33,9 +33,6 @@ public static class UiHelpers
         // Create a blank bitmap the same size as original
         var newBitmap = new Bitmap(original.Width, original.Height);
 
-        // Get a graphics object from the new image
-        var g = Graphics.FromImage(newBitmap);
-
         // Create the grayscale ColorMatrix
         var colorMatrix = new ColorMatrix(
            new float[][] 
@@ -47,21 +44,21 @@ public static class UiHelpers
      new float[] {0,    0,     0,  0, 1}
   });
 
-        // Create some image attributes
-        var attributes = new ImageAttributes();
-        attributes.SetColorMatrix(colorMatrix);
+        // Get a graphics object from the new image and create some image attributes
+        using (var g = Graphics.FromImage(newBitmap))
+        using (var attributes = new ImageAttributes())
+        {
+            attributes.SetColorMatrix(colorMatrix);
 
-        // The matrix weights red, green and blue by 0.3, 0.59 and 0.11 and writes the sum to all
-        // three channels. Alpha passes through unchanged, so a transparent icon stays transparent.
-        // For example, pure red (255,0,0) becomes gray 76 or 77 in every channel.
-        g.DrawImage(original, new Rectangle(0, 0, original.Width, original.Height),
-           0, 0, original.Width, original.Height, GraphicsUnit.Pixel, attributes);
+            // The matrix weights red, green and blue by 0.3, 0.59 and 0.11 and writes the sum to
+            // all three channels. Alpha passes through unchanged, so a transparent icon stays
+            // transparent. For example, pure red (255,0,0) becomes gray 76 or 77 in every channel.
+            g.DrawImage(original, new Rectangle(0, 0, original.Width, original.Height),
+               0, 0, original.Width, original.Height, GraphicsUnit.Pixel, attributes);
+        }
 
-        //Dispose the Graphics object;
-        g.Dispose();
-
-        // The caller owns the returned bitmap. Only the Graphics object is disposed here; the
-        // ImageAttributes object is not.
+        // The caller owns the returned bitmap; the Graphics and ImageAttributes objects are
+        // disposed here.
         return newBitmap;
     }
 
@@ -123,9 +120,12 @@ public static class UiHelpers
         // must tell these apart. A cloud type missing from StoragesResources keeps the blank
         // bitmap.
         if (cloudType != CloudType.Unknown && CloudStorageHelper.StoragesResources.ContainsKey(cloudType))
+        {
+            bitmap.Dispose();
             bitmap = pair.Active
                 ? CloudStorageHelper.StoragesResources[cloudType].Image16
                 : UiHelpers.ToGrayscale(CloudStorageHelper.StoragesResources[cloudType].Image16);
+        }
 
         return bitmap;
     }

@@ -15,6 +15,7 @@ namespace TorbeRo.Shared.Controls
         /// out its image list.
         /// </summary>
         private static BrowserTree m_instance;
+        private System.ComponentModel.BackgroundWorker m_rootWorker;
         #region Public Events
 
         public event EventHandler SelectedPathChanged;
@@ -69,6 +70,7 @@ namespace TorbeRo.Shared.Controls
             navigateTree.Nodes.Add(new TreeNode(this.StrRetrievingData, 9, 9));
 
             System.ComponentModel.BackgroundWorker bworker = new System.ComponentModel.BackgroundWorker();
+            m_rootWorker = bworker;
             bworker.DoWork += this.bworker_DoWork;
             bworker.RunWorkerCompleted += this.bworker_RunWorkerCompleted;
             // bworker_DoWork expects {folder or node, path}. A root load passes the folder itself,
@@ -189,7 +191,8 @@ namespace TorbeRo.Shared.Controls
             // placeholder is cleared either way, so a failed load leaves the node with no
             // children.
             object[] res = e.Result as object[];
-            if (res != null)
+            // Only the latest root listing may replace the tree.
+            if (res != null && (res[0] != null || sender == m_rootWorker))
             {
                 TreeNode treeNodes = (TreeNode)res[0];
                 string path = (string)res[2];

@@ -39,6 +39,7 @@ namespace TorbeRo.Shared.Dialogs
 
 			// The redirect uri asks Google to show the code in the page title, which is where
 			// DocumentCompleted reads it.
+			m_azure = m_amazon = false;
 			var url = string.Format("https://accounts.google.com/o/oauth2/auth?scope={0}&response_type=code&redirect_uri=urn:ietf:wg:oauth:2.0:oob&client_id={1}&accout_type=HOSTED", scope, clientId);
 			Url = url;
 
@@ -56,9 +57,9 @@ namespace TorbeRo.Shared.Dialogs
 
 		public OneDriveAuthToken GetOneDriveAuthToken(string clientId, string secretKey, string scope)
 		{
-			// Set before the thread switch, and never cleared, so a reused form keeps parsing the
-			// URL query the OneDrive way.
+			// Set before the thread switch; each sign-in sets the flags of its own provider.
 			m_azure = true;
+			m_amazon = false;
 			if (InvokeRequired)
 			{
 				return (OneDriveAuthToken)Invoke(new Func<OneDriveAuthToken>(() => GetOneDriveAuthToken(clientId, secretKey, scope)));
@@ -84,6 +85,7 @@ namespace TorbeRo.Shared.Dialogs
 		public AmazonAuthToken GetAmazonCloudDriveAuthToken(string clientId, string secretKey, String scope)
 		{
 			m_amazon = true;
+			m_azure = false;
 			if (InvokeRequired)
 			{
 				return (AmazonAuthToken)Invoke(new Func<AmazonAuthToken>(() => GetAmazonCloudDriveAuthToken(clientId, secretKey, scope)));
@@ -117,10 +119,10 @@ namespace TorbeRo.Shared.Dialogs
 			m_token = null;
 			ConsoleForm.Invoke(new MethodInvoker(() =>
 			{
-				// ShowDialog blocks until the form is hidden after a code or an error comes back,
-				// so Navigate runs only once the dialog has closed.
-				ShowDialog(ConsoleForm);
+				// Load navigates on the first show only, so a reused form is sent to the new sign-in
+				// page here; ShowDialog blocks until the form is hidden after a code or an error.
 				Navigate();
+				ShowDialog(ConsoleForm);
 			}));
 		}
 
@@ -160,9 +162,8 @@ namespace TorbeRo.Shared.Dialogs
 				token = split[1];
 				if (m_azure)
 				{
-					// Cuts off a specific trailing query parameter only; any other parameter after
-					// the code stays in the token.
-					var idx = token.IndexOf("&lc=1049");
+					// Cuts off every query parameter that follows the code.
+					var idx = token.IndexOf("&");
 					if (idx > -1)
 					{
 						token = token.Substring(0, idx);

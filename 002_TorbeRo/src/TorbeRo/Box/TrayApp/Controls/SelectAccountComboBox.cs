@@ -287,6 +287,7 @@ namespace TorbeRo.Box.TrayApp.Controls
                     SelectedIndex = 0;
                     this.EndUpdate();
                 }
+                connect.Dispose();
                 m_prevSelectedIndex = SelectedIndex;
                 base.OnSelectedIndexChanged(e);
                 return;

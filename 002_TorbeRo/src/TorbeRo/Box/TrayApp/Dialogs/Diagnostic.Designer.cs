@@ -35,8 +35,8 @@ namespace TorbeRo.Box.TrayApp.Dialogs
 
         public static void ShowDiagnostic(IWin32Window owner)
         {
-            TorbeRo.Box.TrayApp.Dialogs.Diagnostic d = new Diagnostic();
-            d.ShowDialog(owner);
+            using (TorbeRo.Box.TrayApp.Dialogs.Diagnostic d = new Diagnostic())
+                d.ShowDialog(owner);
         }
 
         protected override void worker_DoWork(object sender, DoWorkEventArgs e)
@@ -114,10 +114,12 @@ namespace TorbeRo.Box.TrayApp.Dialogs
 
         protected override void lnkLoggingOptions_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            OptionsDialog dlg = new OptionsDialog();
-            dlg.ShowLinkToLog = false;
-            dlg.SelectPage(OptionsDialog.OptionsPage.Diagnostic);
-            dlg.ShowDialog(this);
+            using (OptionsDialog dlg = new OptionsDialog())
+            {
+                dlg.ShowLinkToLog = false;
+                dlg.SelectPage(OptionsDialog.OptionsPage.Diagnostic);
+                dlg.ShowDialog(this);
+            }
         }
 	    private void btnClose_Click(object sender, EventArgs e)
 	    {

@@ -137,11 +137,13 @@ namespace TorbeRo.Box.TrayApp.Dialogs
         {
             InitModal();
 
-            ErrorForm form = new ErrorForm();
-            // Ignore mode shows the secondary button and labels the primary one Ignore.
-            form.SetIgnoreMode(true);
-            form.SetException(ex);
-            return form.ShowDialog();
+            using (ErrorForm form = new ErrorForm())
+            {
+                // Ignore mode shows the secondary button and labels the primary one Ignore.
+                form.SetIgnoreMode(true);
+                form.SetException(ex);
+                return form.ShowDialog();
+            }
         }
 
         public static DialogResult ShowErrorDialog(IWin32Window owner, string caption, Exception ex)
@@ -167,19 +169,21 @@ namespace TorbeRo.Box.TrayApp.Dialogs
         /// </summary>
         private static DialogResult _showModal(IWin32Window owner, string caption, Exception ex)
         {
-            ErrorForm form = new ErrorForm();
-            form.SetIgnoreMode(false);
-            form.ShowMessageException(caption, ex);
-
-            // With no owner the dialog would have no parent to center on and no taskbar entry, so
-            // it centers on the screen and shows in the taskbar.
-            if(owner == null)
+            using (ErrorForm form = new ErrorForm())
             {
-                form.StartPosition = FormStartPosition.CenterScreen;
-                form.ShowInTaskbar = true;
-            }
+                form.SetIgnoreMode(false);
+                form.ShowMessageException(caption, ex);
 
-            return form.ShowDialog(owner);
+                // With no owner the dialog would have no parent to center on and no taskbar entry,
+                // so it centers on the screen and shows in the taskbar.
+                if(owner == null)
+                {
+                    form.StartPosition = FormStartPosition.CenterScreen;
+                    form.ShowInTaskbar = true;
+                }
+
+                return form.ShowDialog(owner);
+            }
         }
 
         static void InitModal()

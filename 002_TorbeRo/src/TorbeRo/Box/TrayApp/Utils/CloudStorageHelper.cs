@@ -214,9 +214,9 @@ namespace TorbeRo.Box.TrayApp.Utils
                     foreach (var item in StoragesResources)
                     {
                         m_imageList32.Images.Add(item.Key.ToString(), item.Value.Image32);
-                        // Each provider also gets a "<type>_add" entry; ImageAdd32 is never set in
-                        // the map above, so these entries are added with a null image.
-                        m_imageList32.Images.Add(item.Key.ToString() + "_add", item.Value.ImageAdd32);
+                        // A provider with an ImageAdd32 also gets a "<type>_add" entry.
+                        if (item.Value.ImageAdd32 != null)
+                            m_imageList32.Images.Add(item.Key.ToString() + "_add", item.Value.ImageAdd32);
                     }
                 }
                 return m_imageList32;

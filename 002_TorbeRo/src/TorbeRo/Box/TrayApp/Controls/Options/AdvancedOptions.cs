@@ -159,7 +159,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             m_skipOnChanged = true;
 
             // These handlers are added on every call, so each extra call to Init adds another
-            // subscription to each event.
+            // subscription to each event; Dispose removes them.
             AppState2.SubscribeSyncCompleted(new EventHandler<EventArgs>(programMode_SyncCompleted));
             AppState2.SubscribeEncryptionAccessError(new EventHandler<EventArgs>(this.ProgramMode_EncryptionAccessErr));
             AppState2.SubscribeEncryptionAccessOk(new EventHandler<EventArgs>(this.ProgramMode_EncryptionAccessOk));
@@ -290,6 +290,12 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                AppState.SyncCompleted -= programMode_SyncCompleted;
+                AppState.EncryptionAccessError -= ProgramMode_EncryptionAccessErr;
+                AppState.EncryptionAccessOk -= ProgramMode_EncryptionAccessOk;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

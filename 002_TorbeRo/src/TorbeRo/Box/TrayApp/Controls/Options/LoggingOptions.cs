@@ -124,7 +124,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
         private void OnLlLogFileLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            new Diagnostic { ShowLinkToLog = false }.ShowDialog(this);
+            using (var diagnostic = new Diagnostic { ShowLinkToLog = false })
+                diagnostic.ShowDialog(this);
         }
 
         private void txtLogFilePath_TextChanged(object sender, EventArgs e)

@@ -33,8 +33,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
           m_invalidControl = txtAddress;
           return m_isValid;
         }
-        // The port text is not trimmed, so " 8080" fails the parse below. The parse accepts any
-        // int, including 0 and negative values.
+        // The port text is not trimmed, so " 8080" fails the parse below, as does a number
+        // outside 1-65535.
         if (string.IsNullOrEmpty(txtPort.Text))
         {
           m_isValid = false;
@@ -43,7 +43,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
           return m_isValid;
         }
         int port;
-        if (!int.TryParse(txtPort.Text, out port))
+        if (!int.TryParse(txtPort.Text, out port) || port < 1 || port > 65535)
         {
           m_isValid = false;
           m_errorMessage = Resources.strProxyPortHasInvalidFormat;

@@ -79,28 +79,32 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
     private void btnAdd_Click(object sender, EventArgs e)
     {
-      var addStorageAccount = new AddStorageAccount();
-      if (addStorageAccount.ShowDialog(this) != DialogResult.OK)
+      using (var addStorageAccount = new AddStorageAccount())
       {
-        return;
+        if (addStorageAccount.ShowDialog(this) != DialogResult.OK)
+        {
+          return;
+        }
+        AddAccountToGrid(addStorageAccount.AccountSettings);
       }
-      AddAccountToGrid(addStorageAccount.AccountSettings);
       dataGridView.Update();
     }
 
     private void btnEdit_Click(object sender, EventArgs e)
     {
-      var editStorageAccount = new EditStorageAccount();
-      // The edit and remove buttons are enabled only while a row is selected. Multi-select is off,
-      // so index 0 is the one selected row.
-      DataGridViewRow row = dataGridView.SelectedRows[0];
-      editStorageAccount.AccountSettings = (SolleToAccountSettings)row.Cells["Settings"].Value;
-      if (editStorageAccount.ShowDialog(this) != DialogResult.OK)
+      using (var editStorageAccount = new EditStorageAccount())
       {
-        return;
+        // The edit and remove buttons are enabled only while a row is selected. Multi-select is
+        // off, so index 0 is the one selected row.
+        DataGridViewRow row = dataGridView.SelectedRows[0];
+        editStorageAccount.AccountSettings = (SolleToAccountSettings)row.Cells["Settings"].Value;
+        if (editStorageAccount.ShowDialog(this) != DialogResult.OK)
+        {
+          return;
+        }
+        row.Cells["clmDisplayName"].Value = editStorageAccount.AccountSettings.Settings.Name;
+        row.Cells["Settings"].Value = editStorageAccount.AccountSettings;
       }
-      row.Cells["clmDisplayName"].Value = editStorageAccount.AccountSettings.Settings.Name;
-      row.Cells["Settings"].Value = editStorageAccount.AccountSettings;
     }
 
     private void btnRemove_Click(object sender, EventArgs e)

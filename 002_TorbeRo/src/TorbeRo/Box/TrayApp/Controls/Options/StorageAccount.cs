@@ -209,7 +209,9 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
             m_accountOptionsControl.Dock = DockStyle.Fill;
 
             if (optionsPanel.Controls.Count > 1) {
+                Control outgoing = optionsPanel.Controls[0];
                 optionsPanel.Controls.RemoveAt(0);
+                outgoing.Dispose();
             }
 
             if (controlType == typeof(GoogleOptions)) {

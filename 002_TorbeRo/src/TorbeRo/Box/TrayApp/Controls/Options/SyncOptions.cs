@@ -297,6 +297,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                     MessageBox.Show(this, Resources.strSelectIncompatibleFolder, ProductSettings.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 }
             }
+            folderPathDlg.Dispose();
         }
         #endregion
         private void chkRemoveToRecycleBin_CheckedChanged(object sender, EventArgs e)

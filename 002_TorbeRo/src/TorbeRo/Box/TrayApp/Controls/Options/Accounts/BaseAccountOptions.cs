@@ -228,12 +228,13 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
             // Settings are captured here on the UI thread; the worker reads only this array and
             // never touches controls.
             m_worker.RunWorkerAsync(new object[] { GetSettings().Settings, m_sync});
-            // The dialog's button is labelled Cancel, but nothing here calls CancelAsync, so the
-            // worker runs to the end even after the dialog closes.
+            // The dialog's button is labelled Cancel: once the dialog closes the check is cancelled
+            // and a result that comes later is dropped.
             m_progressForm.ShowDialog(this);
-          
+            m_worker.CancelAsync();
 
             AppRuntime.GetInstance().UnsubscribeCertificateError(Instance_CertificateError);
+            m_progressForm.Dispose();
         }
 
         /// <summary>
@@ -288,7 +289,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
 
         void m_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Cancelled) return;
+            if (e.Cancelled || ((BackgroundWorker)sender).CancellationPending) return;
             // ShowStatus gets either the caught exception or null and turns the progress dialog
             // into the result view.
             m_progressForm.ShowStatus(e.Result);

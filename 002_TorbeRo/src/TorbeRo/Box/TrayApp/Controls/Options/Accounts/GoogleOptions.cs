@@ -308,13 +308,14 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
 
 		/// <summary>
 		/// The bucket list belongs to the project, so it is cleared. The flag hides that clearing
-		/// so exactly one change is reported.
+		/// so exactly one change is reported, and none while Init loads the page.
 		/// </summary>
 		protected virtual void projectID_TextChanged(object sender, EventArgs e)
 		{
+			bool skipOnChanged = m_skipOnChanged;
 			m_skipOnChanged = true;
 			selectBucket.ClearBucket();
-			m_skipOnChanged = false;
+			m_skipOnChanged = skipOnChanged;
 			OnChanged();
 		}
 

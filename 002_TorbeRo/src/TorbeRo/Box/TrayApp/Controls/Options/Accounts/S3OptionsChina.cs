@@ -16,9 +16,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
         private System.ComponentModel.IContainer components;
         public S3OptionsChina()
         {
+            // The key boxes are the parent's, whose constructor already attached their handlers.
             InitializeComponent();
-            txtAccessKey.TextChanged += textBox_TextChanged;
-            txtSecurityKey.TextChanged += textBox_TextChanged;
         }
 
         #region Protected methods
