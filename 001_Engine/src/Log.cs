@@ -1,4 +1,5 @@
 using System;
+using log4net;
 using log4net.Core;
 
 /// <summary>
@@ -440,5 +441,5 @@ static class Log
 	/// this single logger named "Business.LogService", so log output cannot be filtered by calling
 	/// class.
 	/// </summary>
-	private static readonly LogImpl _log = (LogImpl)LogFactory.GetLogger("Business.LogService");
+	private static readonly LogImpl _log = (LogImpl)LogManager.GetLogger("Business.LogService");
 }
