@@ -25,8 +25,7 @@ public class TextEncoding
 	public static string EncodeBase64(string value)
 	{
 		var bytes = Encoding.UTF8.GetBytes(value);
-		var encodedData = Base64Codec.Encode(bytes);
-		return encodedData;
+		return Convert.ToBase64String(bytes);
 	}
 
 	/// <summary>
@@ -35,8 +34,7 @@ public class TextEncoding
 	/// </summary>
 	public static string DecodeBase64(string encodedData)
 	{
-		var encodedDataAsBytes = Base64Codec.Decode(encodedData);
-		var value = Encoding.UTF8.GetString(encodedDataAsBytes);
-		return value;
+		var encodedDataAsBytes = Convert.FromBase64String(encodedData);
+		return Encoding.UTF8.GetString(encodedDataAsBytes);
 	}
 }
