@@ -32,6 +32,6 @@ public class BandwidthLimiter : Bandwidth
 		TransferLimits.GetDownload().SetEnabled(downloadEnabled);
 		TransferLimits.GetDownload().SetLimit(downloadLimit * 1024L);
 		// A disabled direction is logged with a fixed text rather than its stored number.
-		Log.InfoFormat3(StringTables.StringTable.StringEntry0(), uploadEnabled ? uploadLimit.ToString() : StringTables.StringTable.StringEntry1(), downloadEnabled ? downloadLimit.ToString() : StringTables.StringTable.StringEntry1());
+		Log.InfoFormat(StringTables.StringTable.StringEntry0(), uploadEnabled ? uploadLimit.ToString() : StringTables.StringTable.StringEntry1(), downloadEnabled ? downloadLimit.ToString() : StringTables.StringTable.StringEntry1());
 	}
 }

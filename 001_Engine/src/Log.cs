@@ -11,7 +11,7 @@ static class Log
 	/// Debugs the specified object
 	/// </summary>
 	/// <param name="msg">The message.</param>
-	public static void Debug3(object msg)
+	public static void Debug(object msg)
 	{
 		_log.Debug(msg);
 	}
@@ -21,7 +21,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="throwable">Exception context.</param>
-	public static void Debug2(object msg, Exception throwable)
+	public static void Debug(object msg, Exception throwable)
 	{
 		_log.Debug(msg, throwable);
 	}
@@ -31,7 +31,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void DebugFormat2(string msg, params object[] args)
+	public static void DebugFormat(string msg, params object[] args)
 	{
 		_log.DebugFormat(msg, args);
 	}
@@ -52,7 +52,7 @@ static class Log
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
-	public static void DebugFormat4(string msg, object arg0, object arg1)
+	public static void DebugFormat(string msg, object arg0, object arg1)
 	{
 		_log.DebugFormat(msg, arg0, arg1);
 	}
@@ -64,7 +64,7 @@ static class Log
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
 	/// <param name="arg2">The arg2.</param>
-	public static void DebugFormat3(string msg, object arg0, object arg1, object arg2)
+	public static void DebugFormat(string msg, object arg0, object arg1, object arg2)
 	{
         _log.DebugFormat(msg, arg0, arg1, arg2);
 	}
@@ -75,7 +75,7 @@ static class Log
 	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void DebugFormat6(IFormatProvider provider, string msg, params object[] args)
+	public static void DebugFormat(IFormatProvider provider, string msg, params object[] args)
 	{
         _log.DebugFormat(provider, msg, args);
 	}
@@ -84,7 +84,7 @@ static class Log
 	/// Notice the specified msg.
 	/// </summary>
 	/// <param name="msg">The message.</param>
-    public static void Notice3(string msg)
+    public static void Notice(string msg)
 	{
         // Notice is a custom level supplied by LogImpl, not one of the standard ILog methods.
         _log.Notice(msg);
@@ -95,7 +95,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-    public static void Notice2(string msg, params object[] args)
+    public static void Notice(string msg, params object[] args)
 	{
         // The args are passed to Notice as given, without being formatted into msg here.
         _log.Notice(msg, args);
@@ -115,7 +115,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="throwable">Exception context.</param>
-	public static void Info2(object msg, Exception throwable)
+	public static void Info(object msg, Exception throwable)
 	{
         _log.Info(msg, throwable);
 	}
@@ -135,7 +135,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
-	public static void InfoFormat4(string msg, object arg0)
+	public static void InfoFormat(string msg, object arg0)
 	{
 		_log.InfoFormat(msg, arg0);
 	}
@@ -146,7 +146,7 @@ static class Log
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
-	public static void InfoFormat3(string msg, object arg0, object arg1)
+	public static void InfoFormat(string msg, object arg0, object arg1)
 	{
 		_log.InfoFormat(msg, arg0, arg1);
 	}
@@ -158,7 +158,7 @@ static class Log
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
 	/// <param name="arg2">The arg2.</param>
-	public static void InfoFormat2(string msg, object arg0, object arg1, object arg2)
+	public static void InfoFormat(string msg, object arg0, object arg1, object arg2)
 	{
         _log.InfoFormat(msg, arg0, arg1, arg2);
 	}
@@ -169,7 +169,7 @@ static class Log
 	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void InfoFormat5(IFormatProvider provider, string msg, params object[] args)
+	public static void InfoFormat(IFormatProvider provider, string msg, params object[] args)
 	{
         _log.InfoFormat(provider, msg, args);
 	}
@@ -198,7 +198,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void WarnFormat2(string msg, params object[] args)
+	public static void WarnFormat(string msg, params object[] args)
 	{
         _log.WarnFormat(msg, args);
 	}
@@ -219,7 +219,7 @@ static class Log
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
-	public static void WarnFormat4(string msg, object arg0, object arg1)
+	public static void WarnFormat(string msg, object arg0, object arg1)
 	{
         _log.WarnFormat(msg, arg0, arg1);
 	}
@@ -231,7 +231,7 @@ static class Log
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
 	/// <param name="arg2">The arg2.</param>
-	public static void WarnFormat3(string msg, object arg0, object arg1, object arg2)
+	public static void WarnFormat(string msg, object arg0, object arg1, object arg2)
 	{
         _log.WarnFormat(msg, arg0, arg1, arg2);
 	}
@@ -242,7 +242,7 @@ static class Log
 	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void WarnFormat6(IFormatProvider provider, string msg, params object[] args)
+	public static void WarnFormat(IFormatProvider provider, string msg, params object[] args)
 	{
         _log.WarnFormat(provider, msg, args);
 	}
@@ -251,7 +251,7 @@ static class Log
 	/// Errors the specified msg.
 	/// </summary>
 	/// <param name="msg">The message.</param>
-	public static void Error3(object msg)
+	public static void Error(object msg)
 	{
         _log.Error(msg);
 	}
@@ -271,7 +271,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void ErrorFormat6(string msg, params object[] args)
+	public static void ErrorFormat(string msg, params object[] args)
 	{
         _log.ErrorFormat(msg, args);
 	}
@@ -292,7 +292,7 @@ static class Log
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
-	public static void ErrorFormat3(string msg, object arg0, object arg1)
+	public static void ErrorFormat(string msg, object arg0, object arg1)
 	{
         _log.ErrorFormat(msg, arg0, arg1);
 	}
@@ -315,7 +315,7 @@ static class Log
 	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void ErrorFormat5(IFormatProvider provider, string msg, params object[] args)
+	public static void ErrorFormat(IFormatProvider provider, string msg, params object[] args)
 	{
         _log.ErrorFormat(provider, msg, args);
 	}
@@ -324,7 +324,7 @@ static class Log
 	/// Fatals the specified msg.
 	/// </summary>
 	/// <param name="msg">The message.</param>
-	public static void Fatal3(object msg)
+	public static void Fatal(object msg)
 	{
         _log.Fatal(msg);
 	}
@@ -334,7 +334,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="throwable">Exception context.</param>
-	public static void Fatal2(object msg, Exception throwable)
+	public static void Fatal(object msg, Exception throwable)
 	{
         _log.Fatal(msg, throwable);
 	}
@@ -344,7 +344,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void FatalFormat2(string msg, params object[] args)
+	public static void FatalFormat(string msg, params object[] args)
 	{
         _log.FatalFormat(msg, args);
 	}
@@ -354,7 +354,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
-	public static void FatalFormat5(string msg, object arg0)
+	public static void FatalFormat(string msg, object arg0)
 	{
         _log.FatalFormat(msg, arg0);
 	}
@@ -365,7 +365,7 @@ static class Log
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
-	public static void FatalFormat4(string msg, object arg0, object arg1)
+	public static void FatalFormat(string msg, object arg0, object arg1)
 	{
         _log.FatalFormat(msg, arg0, arg1);
 	}
@@ -377,7 +377,7 @@ static class Log
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
 	/// <param name="arg2">The arg2.</param>
-	public static void FatalFormat3(string msg, object arg0, object arg1, object arg2)
+	public static void FatalFormat(string msg, object arg0, object arg1, object arg2)
 	{
         _log.FatalFormat(msg, arg0, arg1, arg2);
 	}
@@ -388,7 +388,7 @@ static class Log
 	/// <param name="provider">An IFormatProvider that supplies culture-specific formatting information.</param>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void FatalFormat6(IFormatProvider provider, string msg, params object[] args)
+	public static void FatalFormat(IFormatProvider provider, string msg, params object[] args)
 	{
         _log.FatalFormat(provider, msg, args);
 	}

@@ -405,7 +405,7 @@ public class SqliteStore
             }
             catch (Exception exc)
             {
-                Log.ErrorFormat6(StringTable.StringEntry64(), date, name, act, rule, descr, exc);
+                Log.ErrorFormat(StringTable.StringEntry64(), date, name, act, rule, descr, exc);
             }
             finally
             {
@@ -442,7 +442,7 @@ public class SqliteStore
             }
             catch
             {
-                Log.Error3(StringTable.StringEntry66());
+                Log.Error(StringTable.StringEntry66());
             }
         }
 
@@ -476,7 +476,7 @@ public class SqliteStore
             }
             catch
             {
-                Log.Error3(StringTable.StringEntry66());
+                Log.Error(StringTable.StringEntry66());
             }
         }
 
@@ -530,7 +530,7 @@ public class SqliteStore
             }
             catch
             {
-                Log.Error3(StringTable.StringEntry80());
+                Log.Error(StringTable.StringEntry80());
             }
         }
 
@@ -579,7 +579,7 @@ public class SqliteStore
                 }
                 catch
                 {
-                    Log.Error3(StringTable.StringEntry83() + name + StringTable.StringEntry84() + val);
+                    Log.Error(StringTable.StringEntry83() + name + StringTable.StringEntry84() + val);
                 }
                 finally
                 {
@@ -590,7 +590,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry85() + name + StringTable.StringEntry84() + val);
+            Log.Error(StringTable.StringEntry85() + name + StringTable.StringEntry84() + val);
         }
         finally
         {
@@ -619,7 +619,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry88() + srvName);
+            Log.Error(StringTable.StringEntry88() + srvName);
             return AppState.ex;
         }
         finally
@@ -664,7 +664,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry90() + srvName);
+            Log.Error(StringTable.StringEntry90() + srvName);
             return TorbeRo.Box.Engine.MarkerStatus.NotPresentInBase;
         }
         finally
@@ -695,7 +695,7 @@ public class SqliteStore
                 }
                 catch
                 {
-                    Log.Error3(StringTable.StringEntry93() + srvName + StringTable.StringEntry84() + curTime);
+                    Log.Error(StringTable.StringEntry93() + srvName + StringTable.StringEntry84() + curTime);
                 }
                 finally
                 {
@@ -706,7 +706,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry94() + srvName + StringTable.StringEntry84() + curTime);
+            Log.Error(StringTable.StringEntry94() + srvName + StringTable.StringEntry84() + curTime);
         }
         finally
         {
@@ -734,7 +734,7 @@ public class SqliteStore
         catch
         {
             res = 0;
-            Log.Error3(StringTable.StringEntry96() + name);
+            Log.Error(StringTable.StringEntry96() + name);
             return res;
         }
         finally
@@ -766,7 +766,7 @@ public class SqliteStore
                 }
                 catch
                 {
-                    Log.Error3(StringTable.StringEntry99() + name + StringTable.StringEntry84() + typeRaw);
+                    Log.Error(StringTable.StringEntry99() + name + StringTable.StringEntry84() + typeRaw);
                 }
                 finally
                 {
@@ -777,7 +777,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry100() + name + StringTable.StringEntry84() + typeRaw);
+            Log.Error(StringTable.StringEntry100() + name + StringTable.StringEntry84() + typeRaw);
         }
         finally
         {
@@ -807,7 +807,7 @@ public class SqliteStore
                 }
                 catch
                 {
-                    Log.Error3(StringTable.StringEntry103() + srvName + StringTable.StringEntry84() + typeRaw);
+                    Log.Error(StringTable.StringEntry103() + srvName + StringTable.StringEntry84() + typeRaw);
                 }
                 finally
                 {
@@ -818,7 +818,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry104() + srvName + StringTable.StringEntry84() + typeRaw);
+            Log.Error(StringTable.StringEntry104() + srvName + StringTable.StringEntry84() + typeRaw);
         }
         finally
         {
@@ -857,7 +857,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry105());
+            Log.Error(StringTable.StringEntry105());
         }
         finally
         {
@@ -923,7 +923,7 @@ public class SqliteStore
                 }
                 catch
                 {
-                    Log.Error3(StringTable.StringEntry110() + fullName + StringTable.StringEntry111() + name);
+                    Log.Error(StringTable.StringEntry110() + fullName + StringTable.StringEntry111() + name);
                 }
                 finally
                 {
@@ -934,7 +934,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry112() + fullName + StringTable.StringEntry111() + name);
+            Log.Error(StringTable.StringEntry112() + fullName + StringTable.StringEntry111() + name);
         }
         finally
         {
@@ -960,7 +960,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry114() + newPath + StringTable.StringEntry111() + fullName);
+            Log.Error(StringTable.StringEntry114() + newPath + StringTable.StringEntry111() + fullName);
         }
         finally
         {
@@ -988,7 +988,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry116() + pathFrom + StringTable.StringEntry111() + pathTo);
+            Log.Error(StringTable.StringEntry116() + pathFrom + StringTable.StringEntry111() + pathTo);
         }
         finally
         {
@@ -1011,7 +1011,7 @@ public class SqliteStore
         }
         catch
         {
-            Log.Error3(StringTable.StringEntry118() + fileName + StringTable.StringEntry111() + pathTo);
+            Log.Error(StringTable.StringEntry118() + fileName + StringTable.StringEntry111() + pathTo);
         }
         finally
         {
@@ -1040,7 +1040,7 @@ public class SqliteStore
                 }
                 catch
                 {
-                    Log.Error3(StringTable.StringEntry119() + quota.FullPath + StringTable.StringEntry111() + c.BaseKey);
+                    Log.Error(StringTable.StringEntry119() + quota.FullPath + StringTable.StringEntry111() + c.BaseKey);
                 }
                 finally
                 {

@@ -116,7 +116,7 @@ internal class SyncController
     }
     catch (Exception ex)
     {
-      Log.Error3(string.Format(StringTable.StringEntry314(), ex));
+      Log.Error(string.Format(StringTable.StringEntry314(), ex));
       throw;
     }
   }
@@ -235,7 +235,7 @@ internal class SyncController
     // prefix "X_" and path "C:\a\b.txt" give "X_b.txt". A path with no separator is prefixed as a whole.
     string fileName = path.Substring(path.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
     fileName = fileName.Insert(0, prefix);
-    Log.InfoFormat3(StringTable.StringEntry317(), path, fileName);
+    Log.InfoFormat(StringTable.StringEntry317(), path, fileName);
     return fileName;
   }
 
@@ -257,7 +257,7 @@ internal class SyncController
       if (target == null)
         target = storage.GetFolder(localPath, true);
       CommandFactory factory = this.ResolveSettingsHandler(target.GetSettings());
-      Log.InfoFormat2(StringTable.StringEntry318(), localPath, target.GetName(), actionType.ToString());
+      Log.InfoFormat(StringTable.StringEntry318(), localPath, target.GetName(), actionType.ToString());
       CommandRequest request = null;
       switch (actionType)
       {
