@@ -21,11 +21,11 @@ public class SqliteStore
     /// Sets the cache keys before the database is opened, so a state's BaseKey is already filled in
     /// before any later call looks up rows by it.
     /// </summary>
-    public SqliteStore(SyncEngine dataStore)
+    public SqliteStore(SyncEngine engine)
     {
         // When CurrentState() is null, no keys are set, and the store still opens and upgrades the
         // database.
-        SetCacheKeys(dataStore);
+        SetCacheKeys(engine);
 
         if (connection == null)
         {
@@ -38,7 +38,7 @@ public class SqliteStore
 
         // Creates any missing tables, moves the stored schema stage forward, and then loads the
         // activity history into the engine.
-        EnsureSchema(dataStore);
+        EnsureSchema(engine);
     }
 
     /// <summary>
@@ -46,20 +46,20 @@ public class SqliteStore
     /// name joined end to end. Changing any of these parts, or their order, gives new keys, so rows
     /// saved under the old BaseKey no longer match.
     /// </summary>
-    public void SetCacheKeys(SyncEngine c)
+    public void SetCacheKeys(SyncEngine engine)
     {
-        if (c.CurrentState() != null)
+        if (engine.CurrentState() != null)
         {
-            string cloudType = c.CurrentState().CloudStorage.GetSettings().CloudType.ToString();
+            string cloudType = engine.CurrentState().CloudStorage.GetSettings().CloudType.ToString();
 
-            string bucket2 = c.CurrentState().CloudUniqueName;
+            string uniqueName = engine.CurrentState().CloudUniqueName;
 
             // The base key has no suffix. The three marker keys below hash the same text with a
             // different string table suffix added, so all four keys differ from each other.
-            c.CurrentState().BaseKey = TextEncoding.ComputeMd5Hex(c.CurrentState().LocalRootPath + c.CurrentState().CloudNormalPath + cloudType + bucket2);
-            c.CurrentState().NormalMarkerPath = TextEncoding.ComputeMd5Hex(c.CurrentState().LocalRootPath + c.CurrentState().CloudNormalPath + cloudType + bucket2 + StringTable.StringEntry4());
-            c.CurrentState().PauserMarkerPath = TextEncoding.ComputeMd5Hex(c.CurrentState().LocalRootPath + c.CurrentState().CloudNormalPath + cloudType + bucket2 + StringTable.StringEntry5());
-            c.CurrentState().EncryptedMarkerPath = TextEncoding.ComputeMd5Hex(c.CurrentState().LocalRootPath + c.CurrentState().CloudNormalPath + cloudType + bucket2 + StringTable.StringEntry6());
+            engine.CurrentState().BaseKey = TextEncoding.ComputeMd5Hex(engine.CurrentState().LocalRootPath + engine.CurrentState().CloudNormalPath + cloudType + uniqueName);
+            engine.CurrentState().NormalMarkerPath = TextEncoding.ComputeMd5Hex(engine.CurrentState().LocalRootPath + engine.CurrentState().CloudNormalPath + cloudType + uniqueName + StringTable.StringEntry4());
+            engine.CurrentState().PauserMarkerPath = TextEncoding.ComputeMd5Hex(engine.CurrentState().LocalRootPath + engine.CurrentState().CloudNormalPath + cloudType + uniqueName + StringTable.StringEntry5());
+            engine.CurrentState().EncryptedMarkerPath = TextEncoding.ComputeMd5Hex(engine.CurrentState().LocalRootPath + engine.CurrentState().CloudNormalPath + cloudType + uniqueName + StringTable.StringEntry6());
         }
     }
 
@@ -78,7 +78,7 @@ public class SqliteStore
         return transaction;
     }
 
-    public void EnsureSchema(SyncEngine c)
+    public void EnsureSchema(SyncEngine engine)
     {
         // These statements run on every start, outside any transaction, so each one has to be safe
         // to repeat on a database that already has its tables and indexes.
@@ -90,12 +90,12 @@ public class SqliteStore
         createCmd = new SQLiteCommand(cmd, connection);
         createCmd.ExecuteNonQuery();
 
-        string indexSrvAccUser = StringTable.StringEntry9();
-        createCmd = new SQLiteCommand(indexSrvAccUser, connection);
+        string indexCmd = StringTable.StringEntry9();
+        createCmd = new SQLiteCommand(indexCmd, connection);
         createCmd.ExecuteNonQuery();
 
-        indexSrvAccUser = StringTable.StringEntry10();
-        createCmd = new SQLiteCommand(indexSrvAccUser, connection);
+        indexCmd = StringTable.StringEntry10();
+        createCmd = new SQLiteCommand(indexCmd, connection);
         createCmd.ExecuteNonQuery();
 
         cmd = StringTable.StringEntry11();
@@ -112,22 +112,22 @@ public class SqliteStore
 
         // Reads the stored stage rows. The code assumes the second row read carries the current
         // schema stage.
-        SQLiteTransaction transacton = BeginTransaction();
+        SQLiteTransaction transaction = BeginTransaction();
 
         using (SQLiteCommand verCmd = CreateCommand(connection, StringTable.StringEntry14()))
         {
             try
             {
-                using (SQLiteDataReader loverReader = verCmd.ExecuteReader())
+                using (SQLiteDataReader verReader = verCmd.ExecuteReader())
                 {
-                    while (loverReader.Read())
+                    while (verReader.Read())
                     {
-                        string nameVer = loverReader[StringTable.StringEntry15()].ToString();
-                        string valVer = loverReader[StringTable.StringEntry16()].ToString();
+                        string nameVer = verReader[StringTable.StringEntry15()].ToString();
+                        string valVer = verReader[StringTable.StringEntry16()].ToString();
 
                         schemaEntries.Add(new SchemaEntry(nameVer, valVer));
                     }
-                    loverReader.Close();
+                    verReader.Close();
                 }
             }
             catch (Exception exc)
@@ -136,7 +136,7 @@ public class SqliteStore
             }
         }
         
-        CommitTransaction(transacton);
+        CommitTransaction(transaction);
 
         // Fewer than two rows means the database is new. Both rows are written, and the stage is
         // set straight to the value that the last upgrade step also writes (StringEntry21), so a
@@ -333,29 +333,29 @@ public class SqliteStore
         }
         // Each history row goes both into this engine's log and into the shared global log.
         // Calling this twice on the same engine would add the rows twice.
-        transacton = BeginTransaction();
+        transaction = BeginTransaction();
 
-        using (SQLiteCommand noteCmd = CreateCommand(connection, StringTable.StringEntry54()))
+        using (SQLiteCommand historyCmd = CreateCommand(connection, StringTable.StringEntry54()))
         {
             try
             {
-                using (SQLiteDataReader notetReader = noteCmd.ExecuteReader())
+                using (SQLiteDataReader historyReader = historyCmd.ExecuteReader())
                 {
-                    while (notetReader.Read())
+                    while (historyReader.Read())
                     {
-                        string cloudName = notetReader[StringTable.StringEntry55()].ToString();
-                        string bucket = notetReader[StringTable.StringEntry56()].ToString();
+                        string source = historyReader[StringTable.StringEntry55()].ToString();
+                        string destination = historyReader[StringTable.StringEntry56()].ToString();
 
-                        string creatKey = notetReader[StringTable.StringEntry57()].ToString();
-                        string deletKey = notetReader[StringTable.StringEntry58()].ToString();
+                        string fileName = historyReader[StringTable.StringEntry57()].ToString();
+                        string status = historyReader[StringTable.StringEntry58()].ToString();
                         // A missing or unreadable time becomes DateTime.MinValue instead of
                         // throwing.
-                        var keyTime = ValueConverter.ToDateTimeOrDefault(notetReader[StringTable.StringEntry59()], DateTime.MinValue);
+                        var time = ValueConverter.ToDateTimeOrDefault(historyReader[StringTable.StringEntry59()], DateTime.MinValue);
 
-                        c.ActivityLog.Add(cloudName, bucket, creatKey, deletKey, keyTime);
-                        SyncEngine.GlobalActivityLog.Add(cloudName, bucket, creatKey, deletKey, keyTime);
+                        engine.ActivityLog.Add(source, destination, fileName, status, time);
+                        SyncEngine.GlobalActivityLog.Add(source, destination, fileName, status, time);
                     }
-                    notetReader.Close();
+                    historyReader.Close();
                 }
             }
             catch (Exception exc)
@@ -364,22 +364,22 @@ public class SqliteStore
             }
         }
 
-        CommitTransaction(transacton);
+        CommitTransaction(transaction);
     }
     
     /// <summary>
     /// Writes all activity entries inside one transaction. The first statement runs before any
     /// insert. A failing row is logged, and the remaining rows are still written.
     /// </summary>
-    public void SaveMarkers(ActivityLog c)
+    public void SaveMarkers(ActivityLog activityLog)
     {   
         SQLiteTransaction transaction = BeginTransaction();
 
-        using (SQLiteCommand scheduleData = CreateCommand(connection, StringTable.StringEntry61()))
+        using (SQLiteCommand clearCmd = CreateCommand(connection, StringTable.StringEntry61()))
         {
             try
             {
-                scheduleData.ExecuteNonQuery();
+                clearCmd.ExecuteNonQuery();
             }
             catch (Exception exc)
             {
@@ -387,30 +387,30 @@ public class SqliteStore
             }
         } 
         
-        for (int i = 0; i < c.Entries.Count; i++)
+        for (int i = 0; i < activityLog.Entries.Count; i++)
         {
-            string date = c.Entries[i].Source;
-            string name = c.Entries[i].Destination;
-            string act = c.Entries[i].FileName;
-            string descr = c.Entries[i].Status;
-            string rule = ValueConverter.FormatDateTime(c.Entries[i].Timestamp);
+            string source = activityLog.Entries[i].Source;
+            string destination = activityLog.Entries[i].Destination;
+            string fileName = activityLog.Entries[i].FileName;
+            string status = activityLog.Entries[i].Status;
+            string time = ValueConverter.FormatDateTime(activityLog.Entries[i].Timestamp);
 
-            // The parameters are positional, so date, name, act, rule and descr must stay in the
-            // same order as the placeholders in StringEntry63.
-            SQLiteCommand scheduleData = CreateCommand(connection, StringTable.StringEntry63(),
-                                           date, name, act, rule, descr);
+            // The parameters are positional, so source, destination, fileName, time and status must
+            // stay in the same order as the placeholders in StringEntry63.
+            SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry63(),
+                                           source, destination, fileName, time, status);
             try
             {
-                scheduleData.ExecuteNonQuery();
+                insertCmd.ExecuteNonQuery();
             }
             catch (Exception exc)
             {
-                Log.ErrorFormat(StringTable.StringEntry64(), date, name, act, rule, descr, exc);
+                Log.ErrorFormat(StringTable.StringEntry64(), source, destination, fileName, time, status, exc);
             }
             finally
             {
-                if (scheduleData != null)
-                    scheduleData.Dispose();
+                if (insertCmd != null)
+                    insertCmd.Dispose();
             }
         }
 
@@ -421,23 +421,23 @@ public class SqliteStore
     /// Returns the value of the last row read. A null value, no rows at all, or an error each give
     /// 0.
     /// </summary>
-    public long GetSizeByKey(SyncEngine.SyncState c)
+    public long GetSizeByKey(SyncEngine.SyncState state)
     {
-        long droppedSize = 0;
+        long size = 0;
 
         SQLiteTransaction transaction = BeginTransaction();
         
-        using (SQLiteCommand maillistCmd = CreateCommand(connection, StringTable.StringEntry65(), c.BaseKey))
+        using (SQLiteCommand sizeCmd = CreateCommand(connection, StringTable.StringEntry65(), state.BaseKey))
         {
             try
             {
-                using (SQLiteDataReader maillistReader = maillistCmd.ExecuteReader())
+                using (SQLiteDataReader sizeReader = sizeCmd.ExecuteReader())
                 {
-                    while (maillistReader.Read())
+                    while (sizeReader.Read())
                     {
-                        droppedSize = maillistReader[0] == DBNull.Value ? 0 : Convert.ToInt64(maillistReader[0]);
+                        size = sizeReader[0] == DBNull.Value ? 0 : Convert.ToInt64(sizeReader[0]);
                     }
-                    maillistReader.Close();
+                    sizeReader.Close();
                 }
             }
             catch
@@ -448,30 +448,30 @@ public class SqliteStore
 
         CommitTransaction(transaction);
 
-        return droppedSize;
+        return size;
     }
 
     /// <summary>
     /// Behaves the same way as GetSizeByKey, but the query takes no parameters, and the state
     /// argument is not read.
     /// </summary>
-    public long GetTotalSize(SyncEngine.SyncState c)
+    public long GetTotalSize(SyncEngine.SyncState state)
     {
-        long active = 0;
+        long size = 0;
 
         SQLiteTransaction transaction = BeginTransaction();
 
-        using (SQLiteCommand maillistCmd = CreateCommand(connection, StringTable.StringEntry67()))
+        using (SQLiteCommand sizeCmd = CreateCommand(connection, StringTable.StringEntry67()))
         {
             try
             {
-                using (SQLiteDataReader maillistReader = maillistCmd.ExecuteReader())
+                using (SQLiteDataReader sizeReader = sizeCmd.ExecuteReader())
                 {
-                    while (maillistReader.Read())
+                    while (sizeReader.Read())
                     {
-                        active = maillistReader[0] == DBNull.Value ? 0 : Convert.ToInt64(maillistReader[0]);
+                        size = sizeReader[0] == DBNull.Value ? 0 : Convert.ToInt64(sizeReader[0]);
                     }
-                    maillistReader.Close();
+                    sizeReader.Close();
                 }
             }
             catch
@@ -482,50 +482,50 @@ public class SqliteStore
 
         CommitTransaction(transaction);
 
-        return active;
+        return size;
     }
 
     /// <summary>
     /// The list is cleared before the read, so if the query fails the snapshot is left empty or
     /// partly filled, not as it was before.
     /// </summary>
-    public void LoadEntries(SyncEngine.SyncState c)
+    public void LoadEntries(SyncEngine.SyncState state)
     {   
-        c.Snapshot.Entries.Clear();
+        state.Snapshot.Entries.Clear();
 
         SQLiteTransaction transaction = BeginTransaction();
 
-        using (SQLiteCommand themeCmd = CreateCommand(connection, StringTable.StringEntry68(), c.BaseKey))
+        using (SQLiteCommand entryCmd = CreateCommand(connection, StringTable.StringEntry68(), state.BaseKey))
         {
             try
             {
-                using (SQLiteDataReader themeReader = themeCmd.ExecuteReader())
+                using (SQLiteDataReader entryReader = entryCmd.ExecuteReader())
                 {
-                    while (themeReader.Read())
+                    while (entryReader.Read())
                     {
-                        FileListing.FileEntry quota = new FileListing.FileEntry();
+                        FileListing.FileEntry entry = new FileListing.FileEntry();
 
-                        quota.FullPath = themeReader[StringTable.StringEntry69()].ToString();
+                        entry.FullPath = entryReader[StringTable.StringEntry69()].ToString();
                         // Missing times become DateTime.MinValue. All times are turned into UTC so
                         // they match the UTC values that UpsertFullRecord stores.
-                        quota.Created = ValueConverter.ToDateTimeOrDefault(themeReader[StringTable.StringEntry70()], DateTime.MinValue).ToUniversalTime();
-                        quota.Modified = ValueConverter.ToDateTimeOrDefault(themeReader[StringTable.StringEntry71()], DateTime.MinValue).ToUniversalTime();
-                        quota.Accessed = ValueConverter.ToDateTimeOrDefault(themeReader[StringTable.StringEntry72()], DateTime.MinValue).ToUniversalTime(); 
-                        quota.Owner = themeReader[StringTable.StringEntry73()].ToString();
+                        entry.Created = ValueConverter.ToDateTimeOrDefault(entryReader[StringTable.StringEntry70()], DateTime.MinValue).ToUniversalTime();
+                        entry.Modified = ValueConverter.ToDateTimeOrDefault(entryReader[StringTable.StringEntry71()], DateTime.MinValue).ToUniversalTime();
+                        entry.Accessed = ValueConverter.ToDateTimeOrDefault(entryReader[StringTable.StringEntry72()], DateTime.MinValue).ToUniversalTime(); 
+                        entry.Owner = entryReader[StringTable.StringEntry73()].ToString();
                         // Every loaded entry is marked as a file. SaveEntries writes only entries
                         // that are not folders.
-                        quota.Kind = FileListing.EntryKind.File;
-                        quota.Size = Convert.ToInt64(themeReader[StringTable.StringEntry74()]);
-                        quota.IsHidden = Convert.ToBoolean(themeReader[StringTable.StringEntry75()]);
-                        quota.IsSelected = Convert.ToBoolean(themeReader[StringTable.StringEntry76()]);
-                        quota.IsReadOnly = Convert.ToBoolean(themeReader[StringTable.StringEntry77()]);
-                        quota.Version = themeReader[StringTable.StringEntry78()].ToString();
-                        quota.Priority = Convert.ToInt32(themeReader[StringTable.StringEntry79()]);
-                        quota.Tag = themeReader[StringTable.StringEntry58()].ToString();
+                        entry.Kind = FileListing.EntryKind.File;
+                        entry.Size = Convert.ToInt64(entryReader[StringTable.StringEntry74()]);
+                        entry.IsHidden = Convert.ToBoolean(entryReader[StringTable.StringEntry75()]);
+                        entry.IsSelected = Convert.ToBoolean(entryReader[StringTable.StringEntry76()]);
+                        entry.IsReadOnly = Convert.ToBoolean(entryReader[StringTable.StringEntry77()]);
+                        entry.Version = entryReader[StringTable.StringEntry78()].ToString();
+                        entry.Priority = Convert.ToInt32(entryReader[StringTable.StringEntry79()]);
+                        entry.Tag = entryReader[StringTable.StringEntry58()].ToString();
 
-                        c.Snapshot.Entries.Add(quota);
+                        state.Snapshot.Entries.Add(entry);
                     }
-                    themeReader.Close();
+                    entryReader.Close();
                 }
             }
             catch
@@ -566,16 +566,15 @@ public class SqliteStore
     /// </summary>
     public void UpsertRecord(string name, string val)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry81(), val, name);
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry81(), val, name);
         try
         {    
-            int tmp = complexCmd.ExecuteNonQuery();
-            if (tmp == 0)
+            if (updateCmd.ExecuteNonQuery() == 0)
             {
-                SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry82(), name, val);
+                SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry82(), name, val);
                 try
                 {
-                    insCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
                 catch
                 {
@@ -583,8 +582,8 @@ public class SqliteStore
                 }
                 finally
                 {
-                    if (insCmd != null)
-                        insCmd.Dispose();
+                    if (insertCmd != null)
+                        insertCmd.Dispose();
                 }
             }
         }
@@ -594,8 +593,8 @@ public class SqliteStore
         }
         finally
         {
-            if (complexCmd != null)
-                complexCmd.Dispose();
+            if (updateCmd != null)
+                updateCmd.Dispose();
         }
     }
     
@@ -603,29 +602,29 @@ public class SqliteStore
     /// Returns AppState.ex when the row is missing, when its value cannot be read as a date, or
     /// when the query fails.
     /// </summary>
-    public DateTime GetDateValue(string srvName)
+    public DateTime GetDateValue(string name)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry86(), srvName);
+        SQLiteCommand selectCmd = CreateCommand(connection, StringTable.StringEntry86(), name);
 
         try
         {
             DateTime res;
-            using (SQLiteDataReader complexReader = complexCmd.ExecuteReader())
+            using (SQLiteDataReader reader = selectCmd.ExecuteReader())
             {
-                res = complexReader.Read() ? ValueConverter.ToDateTimeOrDefault(complexReader[StringTable.StringEntry87()], AppState.ex) : AppState.ex;
-                complexReader.Close();
+                res = reader.Read() ? ValueConverter.ToDateTimeOrDefault(reader[StringTable.StringEntry87()], AppState.ex) : AppState.ex;
+                reader.Close();
             }
             return res;
         }
         catch
         {
-            Log.Error(StringTable.StringEntry88() + srvName);
+            Log.Error(StringTable.StringEntry88() + name);
             return AppState.ex;
         }
         finally
         {
-            if (complexCmd != null)
-                complexCmd.Dispose();
+            if (selectCmd != null)
+                selectCmd.Dispose();
         }
     }
     
@@ -633,11 +632,11 @@ public class SqliteStore
     /// The match is exact and case-sensitive against the enum member names. Any text that does not
     /// match, including an empty string, gives NotPresentInBase.
     /// </summary>
-    public TorbeRo.Box.Engine.MarkerStatus ParseMarkerStatus(string var)
+    public TorbeRo.Box.Engine.MarkerStatus ParseMarkerStatus(string text)
     {
         foreach (TorbeRo.Box.Engine.MarkerStatus item in Enum.GetValues (typeof (TorbeRo.Box.Engine.MarkerStatus)))
         {
-            if (var == item.ToString())
+            if (text == item.ToString())
                 return item;
         }
 
@@ -648,29 +647,29 @@ public class SqliteStore
     /// Reads the same row as GetDateValue, using the same StringEntry86 query, but from a different
     /// column.
     /// </summary>
-    public TorbeRo.Box.Engine.MarkerStatus GetMarkerStatus(string srvName)
+    public TorbeRo.Box.Engine.MarkerStatus GetMarkerStatus(string name)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry86(), srvName);
+        SQLiteCommand selectCmd = CreateCommand(connection, StringTable.StringEntry86(), name);
 
         try
         {
             TorbeRo.Box.Engine.MarkerStatus res;
-            using (SQLiteDataReader complexReader = complexCmd.ExecuteReader())
+            using (SQLiteDataReader reader = selectCmd.ExecuteReader())
             {
-                res = complexReader.Read() ? ParseMarkerStatus(complexReader[StringTable.StringEntry89()].ToString()) : MarkerStatus.NotPresentInBase;
-                complexReader.Close();
+                res = reader.Read() ? ParseMarkerStatus(reader[StringTable.StringEntry89()].ToString()) : MarkerStatus.NotPresentInBase;
+                reader.Close();
             }
             return res;
         }
         catch
         {
-            Log.Error(StringTable.StringEntry90() + srvName);
+            Log.Error(StringTable.StringEntry90() + name);
             return TorbeRo.Box.Engine.MarkerStatus.NotPresentInBase;
         }
         finally
         {
-            if (complexCmd != null)
-                complexCmd.Dispose();
+            if (selectCmd != null)
+                selectCmd.Dispose();
         }
     }
 
@@ -678,40 +677,39 @@ public class SqliteStore
     /// Uses the same update-then-insert pattern. The name moves from the last parameter in the
     /// update to the first parameter in the insert.
     /// </summary>
-    public void UpsertDateEntry(string srvName, DateTime curTime, string binName, string funcName)
+    public void UpsertDateEntry(string name, DateTime curTime, string binName, string funcName)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry91(), ValueConverter.FormatDateTime(curTime),
-                                     binName, funcName, srvName);
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry91(), ValueConverter.FormatDateTime(curTime),
+                                     binName, funcName, name);
         try
         {
-            int tmp = complexCmd.ExecuteNonQuery();
-            if (tmp == 0)
+            if (updateCmd.ExecuteNonQuery() == 0)
             {
-                SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry92(), srvName, ValueConverter.FormatDateTime(curTime),
+                SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry92(), name, ValueConverter.FormatDateTime(curTime),
                                          binName, funcName);
                 try
                 {
-                    insCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
                 catch
                 {
-                    Log.Error(StringTable.StringEntry93() + srvName + StringTable.StringEntry84() + curTime);
+                    Log.Error(StringTable.StringEntry93() + name + StringTable.StringEntry84() + curTime);
                 }
                 finally
                 {
-                    if (insCmd != null)
-                        insCmd.Dispose();
+                    if (insertCmd != null)
+                        insertCmd.Dispose();
                 }
             }
         }
         catch
         {
-            Log.Error(StringTable.StringEntry94() + srvName + StringTable.StringEntry84() + curTime);
+            Log.Error(StringTable.StringEntry94() + name + StringTable.StringEntry84() + curTime);
         }
         finally
         {
-            if (complexCmd != null)
-                complexCmd.Dispose();
+            if (updateCmd != null)
+                updateCmd.Dispose();
         }
     }
 
@@ -720,15 +718,15 @@ public class SqliteStore
     /// </summary>
     public int GetIntValue(string name)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry86(), name);
+        SQLiteCommand selectCmd = CreateCommand(connection, StringTable.StringEntry86(), name);
 
         int res;
         try
         {
-            using (SQLiteDataReader complexReader = complexCmd.ExecuteReader())
+            using (SQLiteDataReader reader = selectCmd.ExecuteReader())
             {
-                res = complexReader.Read() ? Convert.ToInt32(complexReader[StringTable.StringEntry95()]) : 0;
-                complexReader.Close();
+                res = reader.Read() ? Convert.ToInt32(reader[StringTable.StringEntry95()]) : 0;
+                reader.Close();
             }
         }
         catch
@@ -739,8 +737,8 @@ public class SqliteStore
         }
         finally
         {
-            if (complexCmd != null)
-                complexCmd.Dispose();
+            if (selectCmd != null)
+                selectCmd.Dispose();
         }
 
         return res;
@@ -752,17 +750,16 @@ public class SqliteStore
     /// </summary>
     public void UpsertIntValue(string name, int typeRaw)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry97(), typeRaw, name);
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry97(), typeRaw, name);
 
         try
         {   
-            int tmp = complexCmd.ExecuteNonQuery();
-            if (tmp == 0)
+            if (updateCmd.ExecuteNonQuery() == 0)
             {
-                SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry98(), name , typeRaw);
+                SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry98(), name , typeRaw);
                 try
                 {
-                    insCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
                 catch
                 {
@@ -770,8 +767,8 @@ public class SqliteStore
                 }
                 finally
                 {
-                    if (insCmd != null)
-                        insCmd.Dispose();
+                    if (insertCmd != null)
+                        insertCmd.Dispose();
                 }
             }
         }
@@ -781,8 +778,8 @@ public class SqliteStore
         }
         finally
         {
-            if (complexCmd != null)
-                complexCmd.Dispose();
+            if (updateCmd != null)
+                updateCmd.Dispose();
         }
     }
 
@@ -790,69 +787,68 @@ public class SqliteStore
     /// Update-then-insert that writes the type, time and two names at once. The key is last in the
     /// update and first in the insert.
     /// </summary>
-    public void UpsertEntry(string srvName, int typeRaw, DateTime curTime, string binName, string funcName)
+    public void UpsertEntry(string name, int typeRaw, DateTime curTime, string binName, string funcName)
     {
-        SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry101(), typeRaw, ValueConverter.FormatDateTime(curTime),
-                                     binName, funcName, srvName);
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry101(), typeRaw, ValueConverter.FormatDateTime(curTime),
+                                     binName, funcName, name);
         try
         {
-            int tmp = complexCmd.ExecuteNonQuery();
-            if (tmp == 0)
+            if (updateCmd.ExecuteNonQuery() == 0)
             {
-                SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry102(), srvName, typeRaw, ValueConverter.FormatDateTime(curTime),
+                SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry102(), name, typeRaw, ValueConverter.FormatDateTime(curTime),
                                          binName, funcName);
                 try
                 {
-                    insCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
                 catch
                 {
-                    Log.Error(StringTable.StringEntry103() + srvName + StringTable.StringEntry84() + typeRaw);
+                    Log.Error(StringTable.StringEntry103() + name + StringTable.StringEntry84() + typeRaw);
                 }
                 finally
                 {
-                    if (insCmd != null)
-                        insCmd.Dispose();
+                    if (insertCmd != null)
+                        insertCmd.Dispose();
                 }
             }
         }
         catch
         {
-            Log.Error(StringTable.StringEntry104() + srvName + StringTable.StringEntry84() + typeRaw);
+            Log.Error(StringTable.StringEntry104() + name + StringTable.StringEntry84() + typeRaw);
         }
         finally
         {
-            if (complexCmd != null) 
-                complexCmd.Dispose();
+            if (updateCmd != null) 
+                updateCmd.Dispose();
         }
     }
 
     /// <summary>
-    /// Returns true when no rows match, and stops at the first priority below typeId. An error is
-    /// logged, and the method then returns whatever result it had so far.
+    /// Returns true when no rows match, and stops at the first priority below minPriority. An error
+    /// is logged, and the method then returns whatever result it had so far.
     /// </summary>
-    public bool AllValuesAtLeast(string cloudName, int typeId)
+    public bool AllValuesAtLeast(string baseKey, int minPriority)
     {
         bool res = true;
 
         SQLiteTransaction transaction = BeginTransaction();
 
-        SQLiteCommand themeCmd = CreateCommand(connection, StringTable.StringEntry68(), cloudName);
+        SQLiteCommand entryCmd = CreateCommand(connection, StringTable.StringEntry68(), baseKey);
 
         try
         {
-            using (SQLiteDataReader themeReader = themeCmd.ExecuteReader())
+            using (SQLiteDataReader entryReader = entryCmd.ExecuteReader())
             {
-                while (themeReader.Read())
+                while (entryReader.Read())
                 {
-                    int resVal = Convert.ToInt32(themeReader[StringTable.StringEntry79()]);
-                    if (resVal < typeId)
+                    int priority = Convert.ToInt32(entryReader[StringTable.StringEntry79()]);
+                    if (priority < minPriority)
                     {
                         res = false;
                         break;
                     }
                 }
-                themeReader.Close();
+                entryReader.Close();
             }
         }
         catch
@@ -861,8 +857,8 @@ public class SqliteStore
         }
         finally
         {
-            if (themeCmd != null)
-                themeCmd.Dispose();
+            if (entryCmd != null)
+                entryCmd.Dispose();
         }
 
         CommitTransaction(transaction);
@@ -874,72 +870,71 @@ public class SqliteStore
     /// All three times are turned into UTC before they are formatted. The bools are stored as the
     /// text from bool.ToString(), that is "True" or "False", and not as numbers.
     /// </summary>
-    public void UpsertFullRecord(string fullName, SyncItem fileSysInfo, SyncItem entryInfo, string name, long size, bool emailAttach, bool extAttach, bool gZip, int status, string sendTo, string subject)
+    public void UpsertFullRecord(string fullName, SyncItem fileSysInfo, SyncItem entryInfo, string baseKey, long size, bool hidden, bool selected, bool readOnly, int priority, string version, string tag)
     {
         // Stores one of two string table entries depending on whether the item is a file.
         string directory = fileSysInfo.IsFile ? StringTable.StringEntry107() : StringTable.StringEntry106();
-        string emailAttachStr = emailAttach.ToString();
-        string extAttachStr = extAttach.ToString();
-        string archiveStr = gZip.ToString();
+        string hiddenStr = hidden.ToString();
+        string selectedStr = selected.ToString();
+        string readOnlyStr = readOnly.ToString();
 
-        // The update sends the key columns (fullName, name) last, and the insert below sends
+        // The update sends the key columns (fullName, baseKey) last, and the insert below sends
         // fullName first. Both orders must keep matching their own statements.
-        SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry108(),
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry108(),
                                  ValueConverter.FormatDateTime(fileSysInfo.ModifiedUtc.ToUniversalTime()),
                                  ValueConverter.FormatDateTime(fileSysInfo.CreatedUtc.ToUniversalTime()),
                                  ValueConverter.FormatDateTime(entryInfo.CreatedUtc.ToUniversalTime()),
                                  directory,
                                  size,
-                                 emailAttachStr,
-                                 extAttachStr,
-                                 archiveStr,
-                                 sendTo,
-                                 status,
-                                 subject,
+                                 hiddenStr,
+                                 selectedStr,
+                                 readOnlyStr,
+                                 version,
+                                 priority,
+                                 tag,
                                  fullName,
-                                 name);
+                                 baseKey);
         try
         {   
-            int tmp = insCmd.ExecuteNonQuery();
-            if (tmp == 0)
+            if (updateCmd.ExecuteNonQuery() == 0)
             {
-                SQLiteCommand complexCmd = CreateCommand(connection, StringTable.StringEntry109(), fullName,
+                SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry109(), fullName,
                                              ValueConverter.FormatDateTime(fileSysInfo.ModifiedUtc.ToUniversalTime()),
                                              ValueConverter.FormatDateTime(fileSysInfo.CreatedUtc.ToUniversalTime()),
                                              ValueConverter.FormatDateTime(entryInfo.CreatedUtc.ToUniversalTime()),
                                              directory,
-                                             name,
+                                             baseKey,
                                              size,
-                                             emailAttachStr,
-                                             extAttachStr,
-                                             archiveStr,
-                                             sendTo,
-                                             status,
-                                             subject);
+                                             hiddenStr,
+                                             selectedStr,
+                                             readOnlyStr,
+                                             version,
+                                             priority,
+                                             tag);
 
                 try
                 {
-                    complexCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
                 catch
                 {
-                    Log.Error(StringTable.StringEntry110() + fullName + StringTable.StringEntry111() + name);
+                    Log.Error(StringTable.StringEntry110() + fullName + StringTable.StringEntry111() + baseKey);
                 }
                 finally
                 {
-                    if (complexCmd != null)
-                        complexCmd.Dispose();
+                    if (insertCmd != null)
+                        insertCmd.Dispose();
                 }
             }
         }
         catch
         {
-            Log.Error(StringTable.StringEntry112() + fullName + StringTable.StringEntry111() + name);
+            Log.Error(StringTable.StringEntry112() + fullName + StringTable.StringEntry111() + baseKey);
         }
         finally
         {
-            if (insCmd != null)
-                insCmd.Dispose();
+            if (updateCmd != null)
+                updateCmd.Dispose();
         }
     }
 
@@ -947,16 +942,16 @@ public class SqliteStore
     /// Changes only the two flags and the path of the row matching fullName. If no row matches,
     /// nothing is inserted.
     /// </summary>
-    public void UpdateFlags(string fullName, string newPath, bool emailAttach, bool extAttach)
+    public void UpdateFlags(string fullName, string newPath, bool hidden, bool selected)
     {
-        string emailAttachStr = emailAttach.ToString();
-        string extAttachStr = extAttach.ToString();
+        string hiddenStr = hidden.ToString();
+        string selectedStr = selected.ToString();
 
-        SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry113(), emailAttachStr, extAttachStr, newPath, fullName);
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry113(), hiddenStr, selectedStr, newPath, fullName);
 
         try
         {
-            insCmd.ExecuteNonQuery();
+            updateCmd.ExecuteNonQuery();
         }
         catch
         {
@@ -964,8 +959,8 @@ public class SqliteStore
         }
         finally
         {
-            if (insCmd != null)
-                insCmd.Dispose();
+            if (updateCmd != null)
+                updateCmd.Dispose();
         }
     }
 
@@ -973,27 +968,27 @@ public class SqliteStore
     /// The stored path is built from SubPath by replacing every StringEntry106 with StringEntry2
     /// before the lookup.
     /// </summary>
-    public void UpdateLocation(SyncItem fileSysInfo, string pathTo, long droppedSize)
+    public void UpdateSize(SyncItem fileSysInfo, string baseKey, long size)
     {
-        string pathFrom = fileSysInfo.SubPath.Replace(StringTable.StringEntry106(), StringTable.StringEntry2());
+        string fullPath = fileSysInfo.SubPath.Replace(StringTable.StringEntry106(), StringTable.StringEntry2());
 
-        SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry115(),
-                                 droppedSize,
-                                 pathFrom,
-                                 pathTo);
+        SQLiteCommand updateCmd = CreateCommand(connection, StringTable.StringEntry115(),
+                                 size,
+                                 fullPath,
+                                 baseKey);
 
         try
         {
-            insCmd.ExecuteNonQuery();
+            updateCmd.ExecuteNonQuery();
         }
         catch
         {
-            Log.Error(StringTable.StringEntry116() + pathFrom + StringTable.StringEntry111() + pathTo);
+            Log.Error(StringTable.StringEntry116() + fullPath + StringTable.StringEntry111() + baseKey);
         }
         finally
         {
-            if (insCmd != null)
-                insCmd.Dispose();
+            if (updateCmd != null)
+                updateCmd.Dispose();
         }
     }
 
@@ -1001,22 +996,22 @@ public class SqliteStore
     /// Runs the same statement that SaveEntries uses for each file, with the two values passed in
     /// as given.
     /// </summary>
-    public void ExecuteStatement(string fileName, string pathTo)
+    public void ExecuteStatement(string fullPath, string baseKey)
     {
-        SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry117(), fileName, pathTo);
+        SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry117(), fullPath, baseKey);
 
         try
         {
-            insCmd.ExecuteNonQuery();
+            insertCmd.ExecuteNonQuery();
         }
         catch
         {
-            Log.Error(StringTable.StringEntry118() + fileName + StringTable.StringEntry111() + pathTo);
+            Log.Error(StringTable.StringEntry118() + fullPath + StringTable.StringEntry111() + baseKey);
         }
         finally
         {
-            if (insCmd != null)
-                insCmd.Dispose();
+            if (insertCmd != null)
+                insertCmd.Dispose();
         }
     }
 
@@ -1024,28 +1019,28 @@ public class SqliteStore
     /// Writes every non-folder entry under this state's BaseKey in one transaction. A row that
     /// fails is logged, and the rest are still written.
     /// </summary>
-    public void SaveEntries(SyncEngine.SyncState c)
+    public void SaveEntries(SyncEngine.SyncState state)
     {
         SQLiteTransaction transaction = BeginTransaction();
         
-        foreach (FileListing.FileEntry quota in c.Snapshot.Entries)
+        foreach (FileListing.FileEntry entry in state.Snapshot.Entries)
         {
-            if (quota.Kind != FileListing.EntryKind.Folder)
+            if (entry.Kind != FileListing.EntryKind.Folder)
             {
-                SQLiteCommand insCmd = CreateCommand(connection, StringTable.StringEntry117(), 
-                                         quota.FullPath, c.BaseKey);
+                SQLiteCommand insertCmd = CreateCommand(connection, StringTable.StringEntry117(), 
+                                         entry.FullPath, state.BaseKey);
                 try
                 {
-                    insCmd.ExecuteNonQuery();
+                    insertCmd.ExecuteNonQuery();
                 }
                 catch
                 {
-                    Log.Error(StringTable.StringEntry119() + quota.FullPath + StringTable.StringEntry111() + c.BaseKey);
+                    Log.Error(StringTable.StringEntry119() + entry.FullPath + StringTable.StringEntry111() + state.BaseKey);
                 }
                 finally
                 {
-                    if (insCmd != null)
-                        insCmd.Dispose();
+                    if (insertCmd != null)
+                        insertCmd.Dispose();
                 }
             }
         }
@@ -1058,13 +1053,13 @@ public class SqliteStore
     /// </summary>
     public class SchemaEntry
     {
-        public string Table;
+        public string Name;
         public string Stage;
 
-        public SchemaEntry(string a1, string a2)
+        public SchemaEntry(string name, string stage)
         {
-            Table = a1;
-            Stage = a2;
+            Name = name;
+            Stage = stage;
         }
     }
 }
