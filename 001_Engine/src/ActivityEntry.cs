@@ -12,15 +12,15 @@ public class ActivityEntry
   public long Bytes;
   public string Status;
 
-  public ActivityEntry(string a, string b, string c, string d, DateTime e)
+  public ActivityEntry(string source, string destination, string fileName, string status, DateTime timestamp)
   {
-    this.Source = a;
-    this.Destination = b;
-    this.FileName = c;
-    this.Timestamp = e;
+    this.Source = source;
+    this.Destination = destination;
+    this.FileName = fileName;
+    this.Timestamp = timestamp;
     this.Age = StringTable.StringEntry107();
     this.IsVisible = true;
-    this.Status = d;
+    this.Status = status;
   }
 
   /// <summary>

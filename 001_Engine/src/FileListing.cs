@@ -19,10 +19,10 @@ public class FileListing
 
 		public string GetFileName()
 		{
-			// With no separator found, a is -1 and Remove(0, 0) returns the whole path; a null
-			// FullPath throws.
-			int a = FullPath.LastIndexOf(StringTables.StringTable.StringEntry2(), StringComparison.CurrentCulture);
-			return FullPath.Remove(0, a + 1);
+			// With no separator found, separatorIndex is -1 and Remove(0, 0) returns the whole path; a
+			// null FullPath throws.
+			int separatorIndex = FullPath.LastIndexOf(StringTables.StringTable.StringEntry2(), StringComparison.CurrentCulture);
+			return FullPath.Remove(0, separatorIndex + 1);
 		}
 
 		public int Index;

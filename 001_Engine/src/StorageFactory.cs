@@ -8,16 +8,16 @@ public class StorageFactory
   /// Maps a settings object to its storage client by runtime type. Order matters: a type matching
   /// an earlier check never reaches a later one. Unknown settings throw NotImplementedException.
   /// </summary>
-  public static StorageBase CreateProvider(Settings a)
+  public static StorageBase CreateProvider(Settings settings)
   {
-    if (a is PhysicalFileSettings)
-      return new StorageClient(a);
-    if (a is S3SettingsBase)
-      return new S3Storage(a);
-    if (a is AzureSettings)
-      return new AzureStorage(a);
-    if (a is GoogleSettings)
-      return new GoogleStorage(a, GoogleAuth.ClientId(), GoogleAuth.ClientSecret());
+    if (settings is PhysicalFileSettings)
+      return new StorageClient(settings);
+    if (settings is S3SettingsBase)
+      return new S3Storage(settings);
+    if (settings is AzureSettings)
+      return new AzureStorage(settings);
+    if (settings is GoogleSettings)
+      return new GoogleStorage(settings, GoogleAuth.ClientId(), GoogleAuth.ClientSecret());
     else
       throw new NotImplementedException();
   }
@@ -26,15 +26,15 @@ public class StorageFactory
   /// Only four storage types are handled; any other value throws. Google settings always start with
   /// OAuth2 authentication.
   /// </summary>
-  public static Settings CreateSettings(EnumStorageType a)
+  public static Settings CreateSettings(EnumStorageType storageType)
   {
-    if (a == EnumStorageType.AmazonS3)
+    if (storageType == EnumStorageType.AmazonS3)
       return new S3Settings();
-    if (a == EnumStorageType.AmazonS3Chinese)
+    if (storageType == EnumStorageType.AmazonS3Chinese)
       return new S3ChineseSettings();
-    if (a == EnumStorageType.Azure)
+    if (storageType == EnumStorageType.Azure)
       return new AzureSettings();
-    if (a == EnumStorageType.GoogleOAuth)
+    if (storageType == EnumStorageType.GoogleOAuth)
       return new GoogleSettings()
       {
         AuthType = GoogleAuthType.OAuth2
