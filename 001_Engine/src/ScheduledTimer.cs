@@ -30,7 +30,7 @@ public class ScheduledTimer
 		{
 			return;
 		}
-		timer.Change(-1, -1);
+		timer.Change(Timeout.Infinite, Timeout.Infinite);
 		IsRunning = false;
 	}
 }

@@ -39,7 +39,7 @@ public class ShortcutManager
         {
             // Flags zero and a null token ask for the current user's folder with default
             // behaviour. A failing HRESULT does not throw here; it leaves the path empty.
-            if (SHGetKnownFolderPath(rfidCSIDL, (uint) 0, IntPtr.Zero, out path) != 0)
+            if (SHGetKnownFolderPath(rfidCSIDL, 0, IntPtr.Zero, out path) != 0)
                 path = string.Empty;
         }
         catch (Exception ex)

@@ -189,21 +189,21 @@ internal class SyncController
   {
     if (this.ItemStatusChanged == null)
       return;
-    this.ItemStatusChanged((object) this, new CommandResultArgs(result));
+    this.ItemStatusChanged(this, new CommandResultArgs(result));
   }
 
   private void RaiseStateChanged()
   {
     if (this.StateChanged == null)
       return;
-    this.StateChanged((object) this, new EventArgs());
+    this.StateChanged(this, new EventArgs());
   }
 
   private void RaiseItemStarted(SyncStatus status)
   {
     if (this.ItemStarted == null)
       return;
-    this.ItemStarted((object) this, new SyncResultArgs(status));
+    this.ItemStarted(this, new SyncResultArgs(status));
   }
 
   public CommandFactory ResolveSettingsHandler(Settings settings)
@@ -226,7 +226,7 @@ internal class SyncController
   {
     DateTime now = DateTime.Now;
     // Local time in the current culture, followed by a separator and an account label.
-    return now.ToString((IFormatProvider) CultureInfo.CurrentCulture) + StringTable.StringEntry2() + SyncEngine.BuildAccountLabel(StringTable.StringEntry316());
+    return now.ToString(CultureInfo.CurrentCulture) + StringTable.StringEntry2() + SyncEngine.BuildAccountLabel(StringTable.StringEntry316());
   }
 
   public string PrefixFileName(string prefix, string path)

@@ -232,7 +232,7 @@ public class SyncItem
       }
       // Items other than excluded folders hold the creation time as an override instead of writing
       // it to storage.
-      this.item.CreatedOverride = new DateTime?(value);
+      this.item.CreatedOverride = value;
     }
   }
 
