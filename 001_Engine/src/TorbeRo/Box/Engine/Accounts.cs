@@ -29,15 +29,13 @@ namespace TorbeRo.Box.Engine
 			{
 				return new Accounts();
 			}
-			Accounts settings;
 			using (FileStream stream = File.OpenRead(fileName))
 			using (XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
 			{
 				// The shared serializer knows every type in Types, so a stored Settings of any
 				// listed derived class reads back as that class.
-				settings = (Accounts)XmlSerializer.Deserialize(reader);
+				return (Accounts)XmlSerializer.Deserialize(reader);
 			}
-			return settings;
 		}
 
 		public void Save(string fileName)

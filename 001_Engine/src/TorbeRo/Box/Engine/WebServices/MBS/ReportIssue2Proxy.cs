@@ -11,8 +11,7 @@ namespace TorbeRo.Box.Engine.WebServices.MBS {
         public static ReportIssueSubmitResponse ReportIssue(ReportIssueSubmitRequest request, CancelToken cancel = null) {
             // The call is wrapped in a delegate so RunAction decides how it executes under the
             // cancel token; the shared client comes from the factory.
-            System.Func<ReportIssueSubmitResponse> action = () => WebServiceFactory.GetMBSReportIssue().ReportIssue(request);
-            return RunAction(action, cancel);
+            return RunAction(() => WebServiceFactory.GetMBSReportIssue().ReportIssue(request), cancel);
         }
     }
 }
