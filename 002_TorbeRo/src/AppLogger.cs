@@ -39,7 +39,7 @@ public class AppLogger : LogImpl
         hierarchy.Configured = true;
         SetLogFilePath(ProductSettings.Instance.LoggingOptions.LogFile);
         SetLoggingLevel(ProductSettings.Instance.LoggingOptions.Level);
-        a(DeclaringType.FullName).Notice(A(true));
+        GetLogger(DeclaringType.FullName).Notice(GetProductInfo(true));
     }
 
     private AppLogger(ILogger logger) : base(logger)
@@ -49,7 +49,7 @@ public class AppLogger : LogImpl
     /// <summary>
     /// Returns the logger of the given name.
     /// </summary>
-    public static AppLogger a(string loggerName)
+    public static AppLogger GetLogger(string loggerName)
     {
         return new AppLogger(LogManager.GetLogger(DeclaringType.Assembly, loggerName).Logger);
     }
@@ -72,11 +72,6 @@ public class AppLogger : LogImpl
         Appender.ActivateOptions();
     }
 
-    public static void a(LoggingLevel level)
-    {
-        SetLoggingLevel(level);
-    }
-
     public static void SetLoggingLevel(LoggingLevel level)
     {
         Level value = Level.Info;
@@ -96,7 +91,7 @@ public class AppLogger : LogImpl
     /// <summary>
     /// Product and environment details, one per line or all on a single line.
     /// </summary>
-    public static string A(bool singleLine)
+    public static string GetProductInfo(bool singleLine)
     {
         var mono = Type.GetType("Mono.Runtime");
         var lines = new[]

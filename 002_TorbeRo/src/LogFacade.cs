@@ -30,7 +30,7 @@ internal static class LogFacade
     {
         // The logging level is changed as the first step, before any files are gathered for the
         // archive.
-        AppLogger.a(LoggingLevel.lDebug);
+        AppLogger.SetLoggingLevel(LoggingLevel.lDebug);
 
         // Any earlier archive at the target path is removed, so the zip is always built from
         // scratch and not appended to.
@@ -95,7 +95,7 @@ internal static class LogFacade
         var sw = new StreamWriter(info, false);
 
         // write product and license information
-        var strToSave = new StringBuilder(AppLogger.A(false));
+        var strToSave = new StringBuilder(AppLogger.GetProductInfo(false));
         strToSave.AppendLine();
             strToSave.AppendLine(Localization.Messages.bX());
         strToSave.AppendFormat(Localization.Messages.bx(), LicenseManager<HardwareInfo>.F());
@@ -206,7 +206,7 @@ internal static class LogFacade
     /// <summary>
     /// Logger used in the project
     /// </summary>
-    private static readonly AppLogger Logger = AppLogger.a(Localization.Messages.Cb());
+    private static readonly AppLogger Logger = AppLogger.GetLogger(Localization.Messages.Cb());
 
     #region methods
 
