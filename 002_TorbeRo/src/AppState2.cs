@@ -27,7 +27,7 @@ public static class AppState2
     /// <summary>
     /// Why sync does not run: empty while it can run.
     /// </summary>
-    public static string FD
+    public static string StopReason
     {
         get { return StatusText ?? Messages.EmptyText(); }
     }
@@ -35,7 +35,7 @@ public static class AppState2
     /// <summary>
     /// Job state: IDLE while sync may run (normal icon); otherwise the status itself.
     /// </summary>
-    public static AppStatus Fb
+    public static AppStatus JobState
     {
         get { return Status == AppStatus.Running || Status == AppStatus.TrialRunning || Status == AppStatus.WarningRunning ? AppStatus.IDLE : Status; }
     }

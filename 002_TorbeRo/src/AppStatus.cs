@@ -1,6 +1,6 @@
 /// <summary>
 /// State of the program as the tray shows it. The upper-case members are the states of the sync job
-/// that give the normal icon (AppState2.Fb).
+/// that give the normal icon (AppState2.JobState).
 /// </summary>
 public enum AppStatus
 {

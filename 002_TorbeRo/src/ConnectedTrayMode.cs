@@ -8,7 +8,7 @@ public class ConnectedTrayMode : TrayModeBase {
 	/// </summary>
 	protected override String BuildTooltipText() {
         String shortStatus = string.Format(Localization.Messages.ad(), TorbeRo.Box.Engine.ProductSettings.ProductName, TorbeRo.Box.Engine.ProductSettings.Version);
-        if (TorbeRo.Box.Engine.ProductSettings.Instance.CommonOptions.SyncType == TorbeRo.Box.Engine.ManualAuto.Manual || AppState2.FD != Localization.Messages.g()) {
+        if (TorbeRo.Box.Engine.ProductSettings.Instance.CommonOptions.SyncType == TorbeRo.Box.Engine.ManualAuto.Manual || AppState2.StopReason != Localization.Messages.g()) {
             shortStatus += Environment.NewLine + Localization.Messages.aE();
         }
         return shortStatus;

@@ -21,7 +21,7 @@ public abstract class TrayModeBase {
 
     protected virtual String BuildTooltipText() {
         String shortStatus = string.Format(Localization.Messages.ad(), ProductSettings.ProductName, ProductSettings.Version);
-        if (ProductSettings.Instance.CommonOptions.SyncType == ManualAuto.Manual || AppState2.FD != Localization.Messages.g()) {
+        if (ProductSettings.Instance.CommonOptions.SyncType == ManualAuto.Manual || AppState2.StopReason != Localization.Messages.g()) {
             shortStatus += Environment.NewLine + Localization.Messages.aE();
         }
         return shortStatus;
@@ -58,7 +58,7 @@ public abstract class TrayModeBase {
     public virtual void UpdateIcon() {
         // Only these four statuses show the normal or access icon; every other status gets the
         // disabled icon.
-        if (AppState2.Fb == AppStatus.IDLE || AppState2.Fb == AppStatus.PROCESSING_BACKUP || AppState2.Fb == AppStatus.WAITING_FOR_BACKUP || AppState2.Fb == AppStatus.RESTORING) {
+        if (AppState2.JobState == AppStatus.IDLE || AppState2.JobState == AppStatus.PROCESSING_BACKUP || AppState2.JobState == AppStatus.WAITING_FOR_BACKUP || AppState2.JobState == AppStatus.RESTORING) {
             trayIcon.Icon = AppState.Dz ? Resources.BoxTrayIconAccess : Resources.BoxTrayIcon;
             if (!iconController.GetAnimating()) {
                 iconController.SetAnimating(!AppState.Dz);

@@ -6,7 +6,7 @@ public class TrialTrayMode : TrayModeBase {
 	protected override String BuildTooltipText() {
         // Trial tooltip built from the trial resource string and the LicenseManager value.
         String shortStatus = String.Format(Resources.strTrialVersionTooltip, LicenseManager<HardwareInfo>.E());
-        if (TorbeRo.Box.Engine.ProductSettings.Instance.CommonOptions.SyncType == TorbeRo.Box.Engine.ManualAuto.Manual || AppState2.FD != Localization.Messages.g()) {
+        if (TorbeRo.Box.Engine.ProductSettings.Instance.CommonOptions.SyncType == TorbeRo.Box.Engine.ManualAuto.Manual || AppState2.StopReason != Localization.Messages.g()) {
             shortStatus += Environment.NewLine + Localization.Messages.aE();
         }
         return shortStatus;
