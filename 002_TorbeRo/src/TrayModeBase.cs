@@ -59,9 +59,9 @@ public abstract class TrayModeBase {
         // Only these four statuses show the normal or access icon; every other status gets the
         // disabled icon.
         if (AppState2.JobState == AppStatus.IDLE || AppState2.JobState == AppStatus.PROCESSING_BACKUP || AppState2.JobState == AppStatus.WAITING_FOR_BACKUP || AppState2.JobState == AppStatus.RESTORING) {
-            trayIcon.Icon = AppState.Dz ? Resources.BoxTrayIconAccess : Resources.BoxTrayIcon;
+            trayIcon.Icon = AppState.HasTrouble ? Resources.BoxTrayIconAccess : Resources.BoxTrayIcon;
             if (!iconController.GetAnimating()) {
-                iconController.SetAnimating(!AppState.Dz);
+                iconController.SetAnimating(!AppState.HasTrouble);
             }
         }
         else {
@@ -148,9 +148,9 @@ public abstract class TrayModeBase {
         {
             // With the balloon option on, the click first opens the option page matching the
             // current trouble tab, then the options dialog in every case.
-            if (AppState.Dz) {
+            if (AppState.HasTrouble) {
                 if (ProductSettings.Instance.CommonOptions.Performance.ShowBalloon) {
-                    switch (AppState.da)
+                    switch (AppState.CurrentTroubleTab)
                     {
                         case TroubleTab.Login:
                             UiHelpers.InvokeOnUiThread(host.GetHiddenForm(), new Action(host.OpenGeneralOptions));
@@ -167,9 +167,9 @@ public abstract class TrayModeBase {
                     }
                 }
 
-                host.ShowOptionsDialog(OptionsDialog.i.aI);
+                host.ShowOptionsDialog(OptionsDialog.Page.NoPage);
             }else{
-                host.ShowOptionsDialog(OptionsDialog.i.aI);
+                host.ShowOptionsDialog(OptionsDialog.Page.NoPage);
             }
         }
 	}
