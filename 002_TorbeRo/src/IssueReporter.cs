@@ -125,14 +125,14 @@ public class IssueReporter
                 // A false result is logged and reported to Completed as a failure.
                 if (!result)
                 {
-                    LogFacade.LogErrorFormat(Localization.Messages.GetErrorSendRequest(), (object)GetIssueDescription());
+                    LogFacade.LogErrorFormat(Localization.Messages.GetErrorSendRequest(), GetIssueDescription());
                     e.Result = new InvalidOperationException(string.Format(Localization.Messages.GetErrorSendRequest(), GetIssueDescription()));
                 }
             }
             catch (Exception exc)
             {
                 e.Result = exc;
-                LogFacade.LogError((object)(Localization.Messages.GetSendError() + exc.Message));
+                LogFacade.LogError(Localization.Messages.GetSendError() + exc.Message);
             }
             finally
             {
@@ -149,7 +149,7 @@ public class IssueReporter
                     }
                     catch (Exception ex)
                     {
-                        LogFacade.LogError((object)Localization.Messages.GetDeleteLogError(), ex);
+                        LogFacade.LogError(Localization.Messages.GetDeleteLogError(), ex);
                     }
                 }                    
             }
@@ -189,26 +189,26 @@ public class IssueReporter
     /// </summary>
     public void AddCompleted(EventHandler<ReportSubmittedEventArgs> value)
     {
-        EventHandler<ReportSubmittedEventArgs> handler2;
+        EventHandler<ReportSubmittedEventArgs> eventHandler;
         EventHandler<ReportSubmittedEventArgs> completed = m_Completed;
         do
         {
-            handler2 = completed;
-            EventHandler<ReportSubmittedEventArgs> handler3 = (EventHandler<ReportSubmittedEventArgs>)Delegate.Combine(handler2, value);
-            completed = Interlocked.CompareExchange(ref m_Completed, handler3, handler2);
-        } while (completed != handler2);
+            eventHandler = completed;
+            EventHandler<ReportSubmittedEventArgs> combination = (EventHandler<ReportSubmittedEventArgs>)Delegate.Combine(eventHandler, value);
+            completed = Interlocked.CompareExchange(ref m_Completed, combination, eventHandler);
+        } while (completed != eventHandler);
     }
 
     public void RemoveCompleted(EventHandler<ReportSubmittedEventArgs> value)
     {
-        EventHandler<ReportSubmittedEventArgs> handler2;
+        EventHandler<ReportSubmittedEventArgs> eventHandler;
         EventHandler<ReportSubmittedEventArgs> completed = m_Completed;
         do
         {
-            handler2 = completed;
-            EventHandler<ReportSubmittedEventArgs> handler3 = (EventHandler<ReportSubmittedEventArgs>)Delegate.Remove(handler2, value);
-            completed = Interlocked.CompareExchange(ref m_Completed, handler3, handler2);
-        } while (completed != handler2);
+            eventHandler = completed;
+            EventHandler<ReportSubmittedEventArgs> combination = (EventHandler<ReportSubmittedEventArgs>)Delegate.Remove(eventHandler, value);
+            completed = Interlocked.CompareExchange(ref m_Completed, combination, eventHandler);
+        } while (completed != eventHandler);
     }
 
     public class ReportSubmittedEventArgs : EventArgs

@@ -113,7 +113,7 @@ public abstract class TrayModeBase {
         }
         catch (Exception ex)
         {
-            LogFacade.LogErrorFormat(Localization.Messages.aF(), (object)ex);
+            LogFacade.LogErrorFormat(Localization.Messages.aF(), ex);
         }
 
         try {
@@ -121,7 +121,7 @@ public abstract class TrayModeBase {
         }
         catch(Exception e)
         {
-            LogFacade.LogErrorFormat(Localization.Messages.af(), (object)e);
+            LogFacade.LogErrorFormat(Localization.Messages.af(), e);
         }
 	}
 
