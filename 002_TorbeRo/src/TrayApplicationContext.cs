@@ -333,9 +333,9 @@ public class TrayApplicationContext : ApplicationContext
 		}
 
 		// The activity animation is stopped after every completion, whatever the result.
-		var send = new SyncTask(Messages.EmptyText(), _tray, this, true);
-		var syncDone1 = new Action(send.HideActivity);
-		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, syncDone1);
+		var hideItem = new SyncTask(Messages.EmptyText(), _tray, this, true);
+		var hideActivity = new Action(hideItem.HideActivity);
+		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, hideActivity);
 
 		// Runs through the hidden form and uses whatever mode _tray holds at that moment.
 		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, () => _tray.UpdateIcon());
@@ -739,7 +739,7 @@ public class TrayApplicationContext : ApplicationContext
 		_mnuSyncFolder = new ToolStripMenuItem(Resources.strOpenSyncFolderMenuItemText);
 		if (FeatureFlags.ShowFolderList())
 		{
-			_mnuSyncFoldersParent.DropDownOpening += mnuSyncFolders_DropDownOpen2;
+			_mnuSyncFoldersParent.DropDownOpening += mnuSyncFolders_DropDownOpening;
 			TrayMenu.Items.Add(_mnuSyncFoldersParent);
 		}
 		else
@@ -779,7 +779,7 @@ public class TrayApplicationContext : ApplicationContext
 		TrayIcon = new NotifyIcon();
 		TrayIcon.Icon = Resources.BoxTrayIcon;
 		TrayIcon.Visible = true;
-		TrayIcon.MouseClick += notifyIcon1_MouseClick;
+		TrayIcon.MouseClick += TrayIcon_MouseClick;
 		TrayIcon.BalloonTipClicked += OnBalloonTipFromTrayTipClicked;
 
 		TrayIconHelper = new AnimatedTrayIcon(4, Messages.AnimationResourceName());
@@ -819,19 +819,19 @@ public class TrayApplicationContext : ApplicationContext
 	/// SendInput call. The last argument is the size of one NativeInput, which SendInput expects
 	/// per element.
 	/// </summary>
-	internal void ApplyAccessRules(object sender, EventArgs e)
+	internal void SendRightClick(object sender, EventArgs e)
 	{
 		var inputs = new NativeInput[2];
 
 		var buttonDown = new MouseInput();
-		buttonDown.Flags = 32776u;
+		buttonDown.Flags = NativeMethods.MouseAbsolute | NativeMethods.MouseRightDown;
 		buttonDown.DeltaX = 0;
 		buttonDown.DeltaY = 0;
 		buttonDown.Time = 0u;
 		buttonDown.MouseData = 0u;
 
 		var buttonUp = new MouseInput();
-		buttonUp.Flags = 32784u;
+		buttonUp.Flags = NativeMethods.MouseAbsolute | NativeMethods.MouseRightUp;
 		buttonUp.DeltaX = 0;
 		buttonUp.DeltaY = 0;
 		buttonUp.Time = 0u;
@@ -844,11 +844,11 @@ public class TrayApplicationContext : ApplicationContext
 		upData.Mouse = buttonUp;
 
 		inputs[0] = new NativeInput();
-		inputs[0].Type = 0;
+		inputs[0].Type = NativeMethods.InputMouse;
 		inputs[0].Data = downData;
 
 		inputs[1] = new NativeInput();
-		inputs[1].Type = 0;
+		inputs[1].Type = NativeMethods.InputMouse;
 		inputs[1].Data = upData;
 
 		NativeMethods.SendInput(2u, inputs, Marshal.SizeOf(inputs[0]));
@@ -859,7 +859,7 @@ public class TrayApplicationContext : ApplicationContext
 		_tray.Initialize();
 	}
 
-	void notifyIcon1_MouseClick(object sender, MouseEventArgs e)
+	void TrayIcon_MouseClick(object sender, MouseEventArgs e)
 	{
 		_tray.HandleTrayClick(sender, e);
 	}
@@ -949,7 +949,7 @@ public class TrayApplicationContext : ApplicationContext
 		TogglePauseResume();
 	}
 
-	void OpenSyncFolder2(object sender, EventArgs e)
+	void OpenSyncFolder(object sender, EventArgs e)
 	{
 		mnuSyncFolder_Click(sender, e);
 	}
@@ -976,10 +976,10 @@ public class TrayApplicationContext : ApplicationContext
 			// missing folder, is logged and shown to the user, and is not thrown.
 			Process.Start(folder);
 		}
-		catch (Exception fileNotFoundException2)
+		catch (Exception exception)
 		{
-			LogFacade.LogError(string.Format(Messages.OpenFolderLogFormat(), folder), fileNotFoundException2);
-			ErrorForm.ShowErrorDialog(_ioNotifyingForm, Messages.UnableToOpenFolder(), fileNotFoundException2);
+			LogFacade.LogError(string.Format(Messages.OpenFolderLogFormat(), folder), exception);
+			ErrorForm.ShowErrorDialog(_ioNotifyingForm, Messages.UnableToOpenFolder(), exception);
 		}
 	}
 
@@ -1004,7 +1004,7 @@ public class TrayApplicationContext : ApplicationContext
 	/// The folder submenu is rebuilt each time it opens. Each pair gets an Open item, a separator
 	/// and a stop/activate toggle. With no pairs, a single disabled placeholder is shown.
 	/// </summary>
-	void mnuSyncFolders_DropDownOpen2(object sender, EventArgs e)
+	void mnuSyncFolders_DropDownOpening(object sender, EventArgs e)
 	{
 		_mnuSyncFoldersParent.DropDownItems.Clear();
 
@@ -1013,7 +1013,7 @@ public class TrayApplicationContext : ApplicationContext
 			TorbeRo.Client.Options.Settings settings;
 			Bitmap image = UiHelpers.GetAccountIcon(pairSettings, out settings);
 
-			var pair = new ToolStripMenuItem(pairSettings.Name, image, OpenSyncFolder2);
+			var pair = new ToolStripMenuItem(pairSettings.Name, image, OpenSyncFolder);
 			pair.Tag = pairSettings;
 
 			var mnuSubSyncFolder = new ToolStripMenuItem(Messages.OpenSyncFolderMenuText());
