@@ -17,7 +17,7 @@ public class AnimatedTrayIcon
 
     private Icon mIcon = Resources.BoxTrayIcon;
     private System.Windows.Forms.NotifyIcon mTrayIconObject;
-    bool mVisible;
+    bool mAnimating;
 
     private readonly Icon[] mAnimFrames;
     private int mAnimFrameCurrent;
@@ -41,9 +41,9 @@ public class AnimatedTrayIcon
 
     public void SetAnimating(bool value)
     {
-        mVisible = value;
+        mAnimating = value;
         // Turned off while frames play, the idle icon comes back at once.
-        if (!mVisible && mAnimationTimer.Enabled)
+        if (!mAnimating && mAnimationTimer.Enabled)
         {
             mTrayIconObject.Icon = mIcon;
         }
@@ -51,7 +51,7 @@ public class AnimatedTrayIcon
 
     public bool GetAnimating()
     {
-        return mVisible;
+        return mAnimating;
     }
 
     /// <summary> Bind animation to a tray icon </summary>
@@ -89,9 +89,9 @@ public class AnimatedTrayIcon
                     return;
                 }
             }
-            // While not animating-visible the frame index still advances, so the icon resumes
+            // While animating is off the frame index still advances, so the icon resumes
             // mid-sequence when shown again.
-            if (mVisible)
+            if (mAnimating)
             {
                 mTrayIconObject.Icon = mAnimFrames[mAnimFrameCurrent];
             }

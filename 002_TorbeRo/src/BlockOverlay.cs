@@ -180,12 +180,12 @@ public class BlockOverlay : Control
     /// </summary>
     protected override void OnPaint(PaintEventArgs e)
     {
-        Color color1 = this.ForeColor;
+        Color color = this.ForeColor;
         if (!this.Enabled)
-            color1 = this.disabledTextColor;
+            color = this.disabledTextColor;
 
-        using (SolidBrush brush1 = new SolidBrush(color1))
-            e.Graphics.DrawString(this.Text, this.Font, brush1, this.textBounds, this.stringFormat);
+        using (SolidBrush brush = new SolidBrush(color))
+            e.Graphics.DrawString(this.Text, this.Font, brush, this.textBounds, this.stringFormat);
     }
     protected override void OnEnabledChanged(EventArgs e)
     {
