@@ -49,8 +49,8 @@ namespace TorbeRo.Box.TrayApp.Controls
             imageList.Images.Add("deletefromcloud_error", Resources.history_deletefromcloud_error);
 
             // The timer callback runs on a thread-pool thread, so list changes are marshalled to
-            // the UI thread in DirectoryOnChanged_timer.
-            RefreshTimer = new PeriodicTimer(new TimerCallback(DirectoryOnChanged_timer));
+            // the UI thread in RefreshTimer_Tick.
+            RefreshTimer = new PeriodicTimer(new TimerCallback(RefreshTimer_Tick));
             timerFlag = new BusyFlag(false);
             updateFlag = new BusyFlag(false);
             historyUpdateLock = new object();
@@ -78,7 +78,7 @@ namespace TorbeRo.Box.TrayApp.Controls
         /// Timer and button entry point; the busy flag drops a tick that arrives while a previous
         /// one is still running rather than queueing it.
         /// </summary>
-        private void DirectoryOnChanged_timer(object state)
+        private void RefreshTimer_Tick(object state)
         {
             // The timer can fire before the constructor has created the flag, since the timer is
             // created first.
@@ -98,11 +98,11 @@ namespace TorbeRo.Box.TrayApp.Controls
                     {
                         UiHelpers.InvokeOnUiThread(this, new Action(History_UpdateTimer));
                     }
-                    catch (Exception ee)
+                    catch (Exception ex)
                     {
                         // A failure is logged and the busy flag is still cleared in finally, so
                         // later ticks keep running.
-                        LogFacade.LogErrorFormat(TorbeRo.Box.TrayApp.Properties.Resources.strAConnectorHasProblemsWhenUpdat, ee);
+                        LogFacade.LogErrorFormat(TorbeRo.Box.TrayApp.Properties.Resources.strAConnectorHasProblemsWhenUpdat, ex);
                     }
                 }
             }
@@ -202,10 +202,10 @@ namespace TorbeRo.Box.TrayApp.Controls
                         // Maps a log index to its row in the reversed list: with 5 items, i = 4 is
                         // row 0 and i = 0 is row 4. This assumes the list already holds one row
                         // per log entry.
-                        int count = history.HistoryItems.Count - 1 - i;
-                        if (lvHistory.Items[count].SubItems[1].Text != history.HistoryItems[i].Time)
+                        int row = history.HistoryItems.Count - 1 - i;
+                        if (lvHistory.Items[row].SubItems[1].Text != history.HistoryItems[i].Time)
                         {
-                            lvHistory.Items[count].SubItems[1].Text = history.HistoryItems[i].Time;
+                            lvHistory.Items[row].SubItems[1].Text = history.HistoryItems[i].Time;
                         }
                     }
                 }
@@ -246,11 +246,11 @@ namespace TorbeRo.Box.TrayApp.Controls
 
                     // Since items are appended, row count - 1 - i is the row just added, provided
                     // the list was empty before this call.
-                    int count = history.HistoryItems.Count - 1 - i;
+                    int row = history.HistoryItems.Count - 1 - i;
                     lvHistory.Items.Add(GetFilename(history.HistoryItems[i].Name));
-                    lvHistory.Items[count].ImageIndex = imgIdx;
-                    lvHistory.Items[count].ToolTipText = (!string.IsNullOrEmpty(history.HistoryItems[i].Path) ? Resources.strPath + history.HistoryItems[i].Path + Resources.strHistoryToolTip : Resources.strHistoryToolTip1) + history.HistoryItems[i].Name;
-                    lvHistory.Items[count].SubItems.Add((history.HistoryItems[i].Time));
+                    lvHistory.Items[row].ImageIndex = imgIdx;
+                    lvHistory.Items[row].ToolTipText = (!string.IsNullOrEmpty(history.HistoryItems[i].Path) ? Resources.strPath + history.HistoryItems[i].Path + Resources.strHistoryToolTip : Resources.strHistoryToolTip1) + history.HistoryItems[i].Name;
+                    lvHistory.Items[row].SubItems.Add((history.HistoryItems[i].Time));
                     history.HistoryItems[i].IsNew = false;
                 }
             }
@@ -261,7 +261,7 @@ namespace TorbeRo.Box.TrayApp.Controls
         /// Load handler: marks every entry as new, fills the list once, then starts the periodic
         /// refresh.
         /// </summary>
-        private void DirectoryOnChanged(object sender, EventArgs ee)
+        private void HistoryListView_Load(object sender, EventArgs e)
         {
             if (DesignModeChecker.IsInDesignMode(this)) return;
             lock (historyUpdateLock)
@@ -282,7 +282,7 @@ namespace TorbeRo.Box.TrayApp.Controls
 
         private void RefreshHistoryView(object sender, EventArgs e)
         {
-            DirectoryOnChanged_timer(sender);
+            RefreshTimer_Tick(sender);
         }
         /// <summary>
         /// Disposes the timer; a tick already in progress may still finish.
@@ -345,7 +345,7 @@ namespace TorbeRo.Box.TrayApp.Controls
             Controls.Add(pnlHistory);
             Controls.Add(pnlButtons);
             Name = "HistoryListView";
-            Load += new EventHandler(DirectoryOnChanged);
+            Load += new EventHandler(HistoryListView_Load);
             pnlButtons.ResumeLayout(false);
             pnlHistory.ResumeLayout(false);
             ResumeLayout(false);
