@@ -267,14 +267,13 @@ namespace TorbeRo.Box.TrayApp.Controls.Options.Accounts
             {
                 var threadData = (object[])e.Argument;
                 var settings = threadData[0] as Settings;
-                var s = threadData[1] as ISyncLock;
+                var syncLock = threadData[1] as ISyncLock;
                 if (settings == null)
                 {
                     throw new Exception("Settings not defined.");
                 }
 
-                var client = CloudConnectionFactory.Create(settings);
-                client.GetClient().CheckConnection(s);
+                CloudConnectionFactory.Create(settings).GetClient().CheckConnection(syncLock);
             }
             catch (Exception ex)
             {
