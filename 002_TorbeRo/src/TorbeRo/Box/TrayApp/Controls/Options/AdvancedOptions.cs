@@ -160,9 +160,9 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
             // These handlers are added on every call, so each extra call to Init adds another
             // subscription to each event; Dispose removes them.
-            AppState2.SubscribeSyncCompleted(new EventHandler<EventArgs>(programMode_SyncCompleted));
-            AppState2.SubscribeEncryptionAccessError(new EventHandler<EventArgs>(this.ProgramMode_EncryptionAccessErr));
-            AppState2.SubscribeEncryptionAccessOk(new EventHandler<EventArgs>(this.ProgramMode_EncryptionAccessOk));
+            AppState.SyncCompleted += new EventHandler<EventArgs>(AppState_SyncCompleted);
+            AppState.EncryptionAccessError += new EventHandler<EventArgs>(this.AppState_EncryptionAccessError);
+            AppState.EncryptionAccessOk += new EventHandler<EventArgs>(this.AppState_EncryptionAccessOk);
             
             InitControls();
             
@@ -226,19 +226,19 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             OnChanged();
         }
 
-        private void programMode_SyncCompleted(object sender, EventArgs e)
+        private void AppState_SyncCompleted(object sender, EventArgs e)
         {
             // Sync and encryption events can arrive off the UI thread, so control updates are
             // marshalled back to it.
             UiHelpers.InvokeOnUiThread(this, OnSyncCompleted);
         }
 
-        private void ProgramMode_EncryptionAccessErr(object sender, EventArgs e)
+        private void AppState_EncryptionAccessError(object sender, EventArgs e)
         {
             UiHelpers.InvokeOnUiThread(this, OnSyncCompleted);
         }
 
-        private void ProgramMode_EncryptionAccessOk(object sender, EventArgs e)
+        private void AppState_EncryptionAccessOk(object sender, EventArgs e)
         {
             UiHelpers.InvokeOnUiThread(this, OnSyncCompleted);
         }
@@ -292,9 +292,9 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         {
             if (disposing)
             {
-                AppState.SyncCompleted -= programMode_SyncCompleted;
-                AppState.EncryptionAccessError -= ProgramMode_EncryptionAccessErr;
-                AppState.EncryptionAccessOk -= ProgramMode_EncryptionAccessOk;
+                AppState.SyncCompleted -= AppState_SyncCompleted;
+                AppState.EncryptionAccessError -= AppState_EncryptionAccessError;
+                AppState.EncryptionAccessOk -= AppState_EncryptionAccessOk;
             }
             if (disposing && (components != null))
             {
@@ -308,7 +308,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AdvancedOptions));
-            this.encryptionControl = new EncryptionControlBox();
+            this.encryptionControl = new TorbeRo.Shared.Controls.EncryptionControl();
             this.chkUseCompression = new System.Windows.Forms.CheckBox();
             this.warningPrompt = new TorbeRo.Shared.Controls.WarningPrompt();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
