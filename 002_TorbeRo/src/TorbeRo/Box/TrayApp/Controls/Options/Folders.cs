@@ -73,8 +73,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             // Builds three lines, e.g. "Docs", "Local Folder: <short path>", "Cloud Account:
             // Main". The grid wraps the text and sizes rows to fit it. With no account the last
             // line ends empty.
-            string sz = "{0}" + Environment.NewLine + "Local Folder: {1}" + Environment.NewLine + "Cloud Account: {2}";
-            return string.Format(sz, pairSettings.Name, UiHelpers.ShortenPath(pairSettings.LocalFolder), settings != null ? settings.Name : string.Empty);
+            string format = "{0}" + Environment.NewLine + "Local Folder: {1}" + Environment.NewLine + "Cloud Account: {2}";
+            return string.Format(format, pairSettings.Name, UiHelpers.ShortenPath(pairSettings.LocalFolder), settings != null ? settings.Name : string.Empty);
         }
 
         private void AddToGrid(PairSettings pairSettings)
@@ -83,8 +83,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             {
                 Settings settings = null;
                 Bitmap cloudImage = UiHelpers.GetAccountIcon(pairSettings, out settings);
-                // CloudType falls back to 0 when no account settings are found.
-                m_dataSource.Rows.Add(new object[]{ cloudImage, PairToString(pairSettings, settings), pairSettings, settings != null ? settings.CloudType : 0});
+                // CloudType falls back to CloudType.Base when no account settings are found.
+                m_dataSource.Rows.Add(new object[]{ cloudImage, PairToString(pairSettings, settings), pairSettings, settings != null ? settings.CloudType : CloudType.Base});
             }
             catch (Exception ex)
             {
@@ -97,7 +97,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         {
             // The grid is cleared and the row buttons stay off until a row is selected again.
             m_dataSource.Clear();
-            EnableButtonsForSelectedDrive(false);
+            EnableButtonsForSelectedPair(false);
             foreach (PairSettings pairSettings in ProductSettings.Instance.PairSettings)
             {
                 var accountSettings = ProductSettings.RegisteredAccounts.GetById(pairSettings.AccountID.ToString());
@@ -145,7 +145,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         /// Every button that acts on the selected row; with a row selected, Enable, Disable and
         /// Sync then follow the pair's Active flag in the selection handler.
         /// </summary>
-        void EnableButtonsForSelectedDrive(bool enabled)
+        void EnableButtonsForSelectedPair(bool enabled)
         {
             btnEdit.Enabled = enabled;
             btnRemove.Enabled = enabled;
@@ -199,7 +199,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 
             dataRow.Cells["clmCloudType"].Value = bitmap;
             dataRow.Cells["clmPath"].Value = PairToString(pairSettings, settings);
-            dataRow.Cells["CloudType"].Value = settings != null ? settings.CloudType : 0;
+            dataRow.Cells["CloudType"].Value = settings != null ? settings.CloudType : CloudType.Base;
             // Re-run so the buttons reflect the edited pair's Active state.
             dataGridView_SelectionChanged(this, EventArgs.Empty);
         }
@@ -263,7 +263,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         {
             if (dataGridView.SelectedRows.Count <= 0)
             {
-                EnableButtonsForSelectedDrive(false);
+                EnableButtonsForSelectedPair(false);
                 return;
             }
             DataGridViewRow dataRow = dataGridView.SelectedRows[0];
