@@ -20,7 +20,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
 	  /// Raised after folder pairs linked to a removed account are dropped, so other views can
 	  /// refresh.
 	  /// </summary>
-	  public event EventHandler MappedDrivesCollectionChanged;
+	  public event EventHandler PairSettingsCollectionChanged;
 
 	  private readonly DataTable m_accounts;
 
@@ -112,11 +112,11 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
       DataGridViewRow row = dataGridView.SelectedRows[0];
       var accountSettings = (SolleToAccountSettings)row.Cells["Settings"].Value;
       var pairs= new List<PairSettings>();
-      foreach (var mappedDrive in ProductSettings.Instance.PairSettings)
+      foreach (var pairSettings in ProductSettings.Instance.PairSettings)
       {
-        if (mappedDrive.AccountID.Equals(new Guid(accountSettings.Settings.ID)))
+        if (pairSettings.AccountID.Equals(new Guid(accountSettings.Settings.ID)))
         {
-          pairs.Add(mappedDrive);
+          pairs.Add(pairSettings);
         }
       }
       // Confirmation is asked only when linked pairs exist. Answering No leaves the account and
@@ -130,15 +130,15 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         }
         // The matches are first gathered into a separate list, because removing from the
         // collection while looping over it would throw.
-        foreach (var mappedDrive in pairs)
+        foreach (var pairSettings in pairs)
         {
-          ProductSettings.Instance.PairSettings.Remove(mappedDrive);
+          ProductSettings.Instance.PairSettings.Remove(pairSettings);
         }
         ProductSettings.SettingsSave();
         ProductSettings.Instance.OnPairSettingsCollectionChanged();
-        if (MappedDrivesCollectionChanged != null)
+        if (PairSettingsCollectionChanged != null)
         {
-          MappedDrivesCollectionChanged(this, EventArgs.Empty);
+          PairSettingsCollectionChanged(this, EventArgs.Empty);
         }
       }
       // The account is removed from the stored collection and saved at once, not on Apply.
