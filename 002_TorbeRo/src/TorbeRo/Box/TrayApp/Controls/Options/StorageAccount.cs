@@ -110,27 +110,27 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
             m_accountOptionsControl.ProxyOptionsChanged();
         }
 
-        private String GetCredString(SolleToAccountSettings acc) {
+        private String GetStorageTarget(SolleToAccountSettings accountSettings) {
             // This text doubles as a marker in Apply for having no earlier account.
-            if (acc == null) return "No Previous Settings";
+            if (accountSettings == null) return "No Previous Settings";
 
-            var name = acc.Settings.CloudType.ToString();
+            var name = accountSettings.Settings.CloudType.ToString();
             // Azure adds its UniqueName as an extra path part, e.g. "Azure/name/bucket"; other
             // providers give "Type/bucket".
-            var azureContainer = acc.Settings.CloudType == CloudType.MicrosoftAzure ? "/" + acc.Settings.UniqueName : "";
-            var bucketName = acc.BucketName;
+            var azureContainer = accountSettings.Settings.CloudType == CloudType.MicrosoftAzure ? "/" + accountSettings.Settings.UniqueName : "";
+            var bucketName = accountSettings.BucketName;
 
             return name + azureContainer + "/" + bucketName;
         }
 
-        private void OnCredosHasBeenChanged() {
+        private void OnAccountSettingsChanged() {
             if (this.AccountSettingsChanged == null) return;
             this.AccountSettingsChanged(this, new EventArgs());
         }
 
         public override bool Apply() {
-            var accountSettings1 = RegisteredAccountsHelper.FirstAccount;
-            var accountSettings2 = m_accountOptionsControl.GetSettings();
+            var oldAccountSettings = RegisteredAccountsHelper.FirstAccount;
+            var newAccountSettings = m_accountOptionsControl.GetSettings();
 
             PairSettings pairSettings;
             // With no pair yet, a default pair is built; otherwise the first pair is cloned so the
@@ -142,12 +142,12 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
             }
             // Settings.ID must be a string Guid can parse, or Apply throws before anything is
             // saved.
-            pairSettings.AccountID = new Guid(accountSettings2.Settings.ID);
+            pairSettings.AccountID = new Guid(newAccountSettings.Settings.ID);
 
             if (ProductSettings.RegisteredAccounts.CBSettingsCollection.Count < 1) {
-                ProductSettings.RegisteredAccounts.CBSettingsCollection.Add(accountSettings2);
+                ProductSettings.RegisteredAccounts.CBSettingsCollection.Add(newAccountSettings);
             } else {
-                ProductSettings.RegisteredAccounts.CBSettingsCollection[0] = accountSettings2;
+                ProductSettings.RegisteredAccounts.CBSettingsCollection[0] = newAccountSettings;
             }
 
 
@@ -171,10 +171,10 @@ namespace TorbeRo.Box.TrayApp.Controls.Options {
 
             // AccountSettingsChanged is raised on the first save and whenever the provider, the
             // account or the bucket differs from the saved one.
-            if (GetCredString(accountSettings1) == "No Previous Settings"
-                || GetCredString(accountSettings1) != GetCredString(accountSettings2))
+            if (GetStorageTarget(oldAccountSettings) == "No Previous Settings"
+                || GetStorageTarget(oldAccountSettings) != GetStorageTarget(newAccountSettings))
             {
-                this.OnCredosHasBeenChanged();
+                this.OnAccountSettingsChanged();
             }
 
             return base.Apply();
