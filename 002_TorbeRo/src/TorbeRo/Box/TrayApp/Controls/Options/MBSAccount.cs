@@ -178,7 +178,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                 if (ProductSettings.Instance.CommonOptions.MBSEmail != OptionsState.OldValueEmail ||
                     ProductSettings.Instance.CommonOptions.MBSPassword != OptionsState.OldValuePassword)
                 {
-                    OnCredosHasBeenChanged();
+                    OnAccountSettingsChanged();
                 }
 
             }
@@ -236,7 +236,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             }
         }
 
-        public void OnCredosHasBeenChanged()
+        public void OnAccountSettingsChanged()
         {
             if (AccountSettingsChangedEvent != null)
                 AccountSettingsChangedEvent(this, new EventArgs());
@@ -508,10 +508,10 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                     int index = result.GetSelectedDestinationId() == Guid.Empty ? 0 : -1;
                     foreach (BackupDestination destination in result.GetDestinations())
                     {
-                        int tmp = cmbDestination.Items.Add(new DestinationItem(destination));
+                        int itemIndex = cmbDestination.Items.Add(new DestinationItem(destination));
                         if (destination.DestinationID == result.GetSelectedDestinationId())
                         {
-                            index = tmp;
+                            index = itemIndex;
                         }
                     }
                     // The saved destination is not in the returned list. Tell the user and leave
@@ -609,9 +609,9 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                     // The link covers only the upgrade text, which starts after the warning and
                     // one space. For a 30-character warning the link starts at index 31 and is as
                     // long as the upgrade text.
-                    int wStart = warning.Length + 1;
-                    int wLength = upgrade.Length;
-                    warningPromptLimit.WarningLinkArea = new LinkArea(wStart, wLength);
+                    int linkStart = warning.Length + 1;
+                    int linkLength = upgrade.Length;
+                    warningPromptLimit.WarningLinkArea = new LinkArea(linkStart, linkLength);
                     warningPromptLimit.WarningText = warning + " " + upgrade + " " + later;
                 }
                 // Hidden again whenever the selected destination still has space. It is left as is
