@@ -106,9 +106,9 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         {
             // Selecting None disables the path controls, which also makes IsValid skip the path
             // check.
-            bool bValue = ((LevelItem)cbLoggingLevel.SelectedValue).Level != LoggingLevel.None;
-            txtLogFilePath.Enabled = bValue;
-            m_buttonSelectLogFilePath.Enabled = bValue;
+            bool loggingEnabled = ((LevelItem)cbLoggingLevel.SelectedValue).Level != LoggingLevel.None;
+            txtLogFilePath.Enabled = loggingEnabled;
+            m_buttonSelectLogFilePath.Enabled = loggingEnabled;
             OnChanged();
         }
 
