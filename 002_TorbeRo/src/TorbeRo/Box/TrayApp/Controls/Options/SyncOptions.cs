@@ -87,15 +87,15 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
             // culture.
             set
             {
-                object[] collect = new object[cmbPeriod.Items.Count];
+                object[] items = new object[cmbPeriod.Items.Count];
 
-                cmbPeriod.Items.CopyTo(collect, 0);
+                cmbPeriod.Items.CopyTo(items, 0);
                 cmbPeriod.Items.Clear();
                 cmbPeriod.Text = value.ToString(CultureInfo.InvariantCulture);
 
-                foreach (object obj in collect)
+                foreach (object item in items)
                 {
-                    cmbPeriod.Items.Add(obj);
+                    cmbPeriod.Items.Add(item);
                 }
             }
         }
@@ -214,8 +214,8 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         {
             m_ignoreSymbol = true;
 
-            if ((((int)e.KeyCode >= (int)Keys.NumPad0) && ((int)e.KeyCode <= (int)Keys.NumPad9) && !e.Shift) ||
-                (((int)e.KeyCode >= (int)Keys.D0) && ((int)e.KeyCode <= (int)Keys.D9) && !e.Shift) ||
+            if (((e.KeyCode >= Keys.NumPad0) && (e.KeyCode <= Keys.NumPad9) && !e.Shift) ||
+                ((e.KeyCode >= Keys.D0) && (e.KeyCode <= Keys.D9) && !e.Shift) ||
                 (e.KeyCode == Keys.Back) || (e.KeyCode == Keys.Delete) || (e.KeyCode == Keys.Escape) || (e.KeyCode == Keys.Return))
             {
 
