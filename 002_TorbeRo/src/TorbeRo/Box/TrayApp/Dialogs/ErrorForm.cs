@@ -13,7 +13,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
     {
         #region Vars
         private bool m_detailsOpen;
-        private bool m_isExpanded;
+        private bool m_ignoreMode;
         private Exception m_exception;
         private IContainer components;
         private Label errorMessageLabel;
@@ -69,12 +69,12 @@ namespace TorbeRo.Box.TrayApp.Dialogs
         /// </summary>
         public bool IsIgnorable()
         {
-            return m_isExpanded;
+            return m_ignoreMode;
         }
 
         public void SetIgnoreMode(bool value)
         {
-            m_isExpanded = value;
+            m_ignoreMode = value;
 
             buttonDiagnose.Visible = value;
             btnIgnore.Text = value ? Resources.strIgnore : Resources.strOk;
@@ -98,20 +98,20 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             Init();
         }
 
-        public void ShowMessageAndDetails(String errorMessageLabel, String details)
+        public void ShowMessageAndDetails(String message, String details)
         {
-            this.errorMessageLabel.Text = errorMessageLabel;
+            errorMessageLabel.Text = message;
             // Two blank lines separate the details from the diagnostic link appended after them.
             textBoxReadOnly1.Text = details + Environment.NewLine + Environment.NewLine;
             textBoxReadOnly1.AppendLink(Resources.strViewDiagnosticInfo);
         }
 
-        public void ShowMessageException(String errorMessageLabel, Exception exception)
+        public void ShowMessageException(String message, Exception exception)
         {
             m_exception = exception;
             // Only the exception message is shown as details; SetException shows the stack trace
             // instead.
-            ShowMessageAndDetails(errorMessageLabel, exception.Message);
+            ShowMessageAndDetails(message, exception.Message);
         }
 
         public void SetException(Exception exception)
@@ -240,19 +240,19 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             Text = ProductSettings.ProductName;
             Icon = global::TorbeRo.Box.TrayApp.Properties.Resources.TordaFenBox;
 
-            textBoxReadOnly1.LinkClicked += new LinkClickedEventHandler(m_linkLabel_LinkClicked);
+            textBoxReadOnly1.LinkClicked += new LinkClickedEventHandler(textBoxReadOnly1_LinkClicked);
         }
 
-        private void btnOK_Click(object sender, EventArgs e)
+        private void btnClose_Click(object sender, EventArgs e)
         {
             Graphics g = CreateGraphics();
-            float m_fDpiRatio = ((float)g.DpiY) / 96;
+            float dpiRatio = g.DpiY / 96;
             // Toggles between the collapsed and expanded heights, scaled from a 96 DPI baseline;
             // at 144 DPI the ratio is 1.5, so the form goes to 198 or 450 pixels.
-            Height = m_detailsOpen ? (int)(132 * m_fDpiRatio) : (int)(300 * m_fDpiRatio);
+            Height = m_detailsOpen ? (int)(132 * dpiRatio) : (int)(300 * dpiRatio);
             // Fills the remaining client area with the details box, leaving an 11-pixel (scaled)
             // bottom margin; this needs the new Height to be set first.
-            textBoxReadOnly1.Height = ClientSize.Height - textBoxReadOnly1.Top - (int)(11 * m_fDpiRatio);
+            textBoxReadOnly1.Height = ClientSize.Height - textBoxReadOnly1.Top - (int)(11 * dpiRatio);
 
             // The flag is flipped only after the height is chosen, so the height is picked from
             // the old state.
@@ -265,7 +265,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             g.Dispose();
         }
 
-        private void ClickOk(object sender, EventArgs e)
+        private void buttonDiagnose_Click(object sender, EventArgs e)
         {
             // The secondary button closes the dialog with Abort.
             DialogResult = DialogResult.Abort;
@@ -274,7 +274,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
         private void btnIgnore_Click(object sender, EventArgs e)
         {
             // In ignore mode the primary button returns Ignore; otherwise it returns OK.
-            if (m_isExpanded)
+            if (m_ignoreMode)
             {
                 DialogResult = DialogResult.Ignore;
             }
@@ -284,7 +284,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             }
         }
 
-        private void m_linkLabel_LinkClicked(object sender, LinkClickedEventArgs e)
+        private void textBoxReadOnly1_LinkClicked(object sender, LinkClickedEventArgs e)
         {
             
         }
@@ -331,7 +331,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             resources.ApplyResources(this.btnClose, "btnClose");
             this.btnClose.Name = "btnClose";
             this.btnClose.UseVisualStyleBackColor = true;
-            this.btnClose.Click += new System.EventHandler(this.btnOK_Click);
+            this.btnClose.Click += new System.EventHandler(this.btnClose_Click);
             // 
             // imageList
             // 
@@ -348,7 +348,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             this.buttonDiagnose.BackColor = System.Drawing.SystemColors.Control;
             this.buttonDiagnose.Name = "buttonDiagnose";
             this.buttonDiagnose.UseVisualStyleBackColor = true;
-            this.buttonDiagnose.Click += new System.EventHandler(this.ClickOk);
+            this.buttonDiagnose.Click += new System.EventHandler(this.buttonDiagnose_Click);
             // 
             // textBoxReadOnly1
             // 
