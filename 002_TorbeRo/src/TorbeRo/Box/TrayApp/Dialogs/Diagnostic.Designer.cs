@@ -117,7 +117,7 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             using (OptionsDialog dlg = new OptionsDialog())
             {
                 dlg.ShowLinkToLog = false;
-                dlg.SelectPage(OptionsDialog.OptionsPage.Diagnostic);
+                dlg.SelectPage(OptionsDialog.Page.Diagnostic);
                 dlg.ShowDialog(this);
             }
         }

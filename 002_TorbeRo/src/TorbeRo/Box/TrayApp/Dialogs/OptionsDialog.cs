@@ -44,14 +44,6 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             public const Page aI = Page.NoPage;
         }
 
-        /// <summary>
-        /// Page under the name the diagnostic dialog uses.
-        /// </summary>
-        public static class OptionsPage
-        {
-            public const Page Diagnostic = Page.Diagnostic;
-        }
-
         private readonly Dictionary<Page, BaseOptions> m_pages = new Dictionary<Page, BaseOptions>();
         private IStorageAccountControl m_accountPage;
         private LoggingOptions m_loggingOptions;
