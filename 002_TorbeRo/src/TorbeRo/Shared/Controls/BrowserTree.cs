@@ -167,7 +167,7 @@ namespace TorbeRo.Shared.Controls
         /// starts no second worker. Real children carry folder tags, so a loaded node is never
         /// reloaded.
         /// </summary>
-        private void Expland(TreeNode node, string path)
+        private void LoadChildren(TreeNode node, string path)
         {
             if ((node.Nodes.Count > 0) && node.Nodes[0].Tag == null)
             {
@@ -182,7 +182,7 @@ namespace TorbeRo.Shared.Controls
 
         private void navigateTree_AfterExpand(object sender, TreeViewEventArgs e)
         {
-            Expland(e.Node, null);
+            LoadChildren(e.Node, null);
         }
 
         protected virtual void bworker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
@@ -194,10 +194,10 @@ namespace TorbeRo.Shared.Controls
             // Only the latest root listing may replace the tree.
             if (res != null && (res[0] != null || sender == m_rootWorker))
             {
-                TreeNode treeNodes = (TreeNode)res[0];
+                TreeNode parentNode = (TreeNode)res[0];
                 string path = (string)res[2];
                 navigateTree.BeginUpdate();
-                TreeNodeCollection nodes = treeNodes == null ? navigateTree.Nodes : treeNodes.Nodes;
+                TreeNodeCollection nodes = parentNode == null ? navigateTree.Nodes : parentNode.Nodes;
 
                 nodes.Clear();
 
@@ -237,7 +237,7 @@ namespace TorbeRo.Shared.Controls
                                     }
                                     else
                                     {
-                                        Expland(newNode, newPath);
+                                        LoadChildren(newNode, newPath);
                                     }
 
                                     break;                                    
