@@ -11,7 +11,7 @@ namespace TorbeRo.Shared.Dialogs
 	public class InteractiveAuthenticationForm : Form
 	{
 		string m_token;
-		bool m_azure = false;
+		bool m_oneDrive = false;
 		bool m_amazon = false;
 		public InteractiveAuthenticationForm()
 		{
@@ -39,9 +39,8 @@ namespace TorbeRo.Shared.Dialogs
 
 			// The redirect uri asks Google to show the code in the page title, which is where
 			// DocumentCompleted reads it.
-			m_azure = m_amazon = false;
-			var url = string.Format("https://accounts.google.com/o/oauth2/auth?scope={0}&response_type=code&redirect_uri=urn:ietf:wg:oauth:2.0:oob&client_id={1}&accout_type=HOSTED", scope, clientId);
-			Url = url;
+			m_oneDrive = m_amazon = false;
+			Url = string.Format("https://accounts.google.com/o/oauth2/auth?scope={0}&response_type=code&redirect_uri=urn:ietf:wg:oauth:2.0:oob&client_id={1}&accout_type=HOSTED", scope, clientId);
 
 			ShowDialogInThread();
 
@@ -58,7 +57,7 @@ namespace TorbeRo.Shared.Dialogs
 		public OneDriveAuthToken GetOneDriveAuthToken(string clientId, string secretKey, string scope)
 		{
 			// Set before the thread switch; each sign-in sets the flags of its own provider.
-			m_azure = true;
+			m_oneDrive = true;
 			m_amazon = false;
 			if (InvokeRequired)
 			{
@@ -66,8 +65,7 @@ namespace TorbeRo.Shared.Dialogs
 			}
 
 			var redirectUri = "https://login.live.com/oauth20_desktop.srf";
-			var url = string.Format("https://login.live.com/oauth20_authorize.srf?client_id={0}&scope={1}&response_type=code&redirect_uri={2}&display=page", clientId, scope, redirectUri);
-			Url = url;
+			Url = string.Format("https://login.live.com/oauth20_authorize.srf?client_id={0}&scope={1}&response_type=code&redirect_uri={2}&display=page", clientId, scope, redirectUri);
 
 			ShowDialogInThread();
 
@@ -85,15 +83,14 @@ namespace TorbeRo.Shared.Dialogs
 		public AmazonAuthToken GetAmazonCloudDriveAuthToken(string clientId, string secretKey, String scope)
 		{
 			m_amazon = true;
-			m_azure = false;
+			m_oneDrive = false;
 			if (InvokeRequired)
 			{
 				return (AmazonAuthToken)Invoke(new Func<AmazonAuthToken>(() => GetAmazonCloudDriveAuthToken(clientId, secretKey, scope)));
 			}
 
 			var redirectUri = "https://aws.amazon.com";
-			var url = string.Format("https://www.amazon.com/ap/oa?client_id={0}&scope={1}&response_type=code&redirect_uri={2}", clientId, scope, redirectUri);
-			Url = url;
+			Url = string.Format("https://www.amazon.com/ap/oa?client_id={0}&scope={1}&response_type=code&redirect_uri={2}", clientId, scope, redirectUri);
 
 			ShowDialogInThread();
 
@@ -131,7 +128,7 @@ namespace TorbeRo.Shared.Dialogs
 			ctlBrowser.Navigate(Url);
 		}
 
-		private void ExplorerForm_Load(object sender, EventArgs e)
+		private void InteractiveAuthenticationForm_Load(object sender, EventArgs e)
 		{
 			Navigate();
 		}
@@ -143,24 +140,24 @@ namespace TorbeRo.Shared.Dialogs
 		private void ctlBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
 		{
 			string token = null;
-			var html = ctlBrowser.DocumentTitle;
+			var response = ctlBrowser.DocumentTitle;
 
 			// Google sends the code in the page title; OneDrive and Amazon send it in the redirect
 			// URL's query.
-			if (m_azure || m_amazon)
+			if (m_oneDrive || m_amazon)
 			{
-				html = ctlBrowser.Url.Query;
+				response = ctlBrowser.Url.Query;
 			}
 
 			Text = ctlBrowser.DocumentTitle;
 
 			// Splitting on "code=" puts the code text in split[1], e.g. "?code=ab12&state=x" gives
 			// "ab12&state=x" before the extra parameters are cut off.
-			var split = html.Split(new[] { "code=" }, StringSplitOptions.RemoveEmptyEntries);
+			var split = response.Split(new[] { "code=" }, StringSplitOptions.RemoveEmptyEntries);
 			if (split.Length > 1)
 			{
 				token = split[1];
-				if (m_azure)
+				if (m_oneDrive)
 				{
 					// Cuts off every query parameter that follows the code.
 					var idx = token.IndexOf("&");
@@ -190,7 +187,7 @@ namespace TorbeRo.Shared.Dialogs
 
 			// When there is no code, an "error=" response still closes the dialog, leaving Token
 			// null so the caller throws access denied.
-			split = html.Split(new[] { "error=" }, StringSplitOptions.RemoveEmptyEntries);
+			split = response.Split(new[] { "error=" }, StringSplitOptions.RemoveEmptyEntries);
 			if (split.Length > 1)
 			{
 				Hide();
@@ -236,7 +233,7 @@ namespace TorbeRo.Shared.Dialogs
 			this.Controls.Add(this.ctlBrowser);
 			this.Name = "InteractiveAuthenticationForm";
 			this.Text = "InteractiveAuthenticationForm";
-			this.Load += new EventHandler(this.ExplorerForm_Load);
+			this.Load += new EventHandler(this.InteractiveAuthenticationForm_Load);
 			this.ResumeLayout(false);
 		}
 
