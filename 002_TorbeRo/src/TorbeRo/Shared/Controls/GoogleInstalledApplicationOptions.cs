@@ -120,8 +120,8 @@ namespace TorbeRo.Shared.Controls
             // click handler shows the error.
             if (!string.IsNullOrEmpty(settings.RefreshToken))
             {
-                AuthFlowBase proxy = new GoogleAuthFlow();
-                proxy.RevokeToken(settings.RefreshToken, null);
+                AuthFlowBase authFlow = new GoogleAuthFlow();
+                authFlow.RevokeToken(settings.RefreshToken, null);
 
                 settings.RefreshToken = null;
                 settings.ServiceAccountEMail = null;

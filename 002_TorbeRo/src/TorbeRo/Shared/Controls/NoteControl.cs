@@ -41,7 +41,7 @@ namespace TorbeRo.Shared.Controls
 			{
 				m_text = value;
 				// set indent
-				string str = "    ";
+				string indent = "    ";
 
 				int curWidth = 0;
 				// Pads with spaces until the padding is at least as wide as the bold caption, so
@@ -49,12 +49,12 @@ namespace TorbeRo.Shared.Controls
 				// two marks, since some renderers give a run of spaces alone a fixed width.
 				while (curWidth < this.lblNote.Width)
 				{
-					str += " ";
-					curWidth = TextRenderer.MeasureText("." + str + ".", lblNoteText.Font).Width - TextRenderer.MeasureText("..", lblNoteText.Font).Width;
+					indent += " ";
+					curWidth = TextRenderer.MeasureText("." + indent + ".", lblNoteText.Font).Width - TextRenderer.MeasureText("..", lblNoteText.Font).Width;
 				}
 
-				str += "  ";
-				lblNoteText.Text = str + m_text;
+				indent += "  ";
+				lblNoteText.Text = indent + m_text;
 			}
 		}
 	}
