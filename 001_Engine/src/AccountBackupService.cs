@@ -33,7 +33,7 @@ public static class AccountBackupService
         {
             // Any failure, including a malformed owner ID or a call error, is logged and yields an
             // empty list, so callers cannot tell "no destinations" from "service failed".
-            Log.Error2(StringTables.StringTable.StringEntry362(), ex);
+            Log.Error(StringTables.StringTable.StringEntry362(), ex);
             return new List<BackupDestination>();
         }
     }
@@ -56,7 +56,7 @@ public static class AccountBackupService
         catch (Exception ex)
         {
             result=ex.Message;
-            Log.Error2(StringTables.StringTable.StringEntry363(), ex);
+            Log.Error(StringTables.StringTable.StringEntry363(), ex);
         }
 
         return result;
@@ -125,7 +125,7 @@ public static class AccountBackupService
         {
             // Errors are logged and reported as false; changes already applied before the failure
             // are not rolled back.
-            Log.Error2(StringTables.StringTable.StringEntry364(), ex);
+            Log.Error(StringTables.StringTable.StringEntry364(), ex);
             return false;
         }
     }

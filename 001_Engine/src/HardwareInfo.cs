@@ -29,7 +29,7 @@ public class HardwareInfo
 		catch (Exception ex)
 		{
 			// Without adapters the id rests on the name and processor count alone.
-			Log.Warn2("Failed to read network adapters", ex);
+			Log.Warn("Failed to read network adapters", ex);
 			addresses = string.Empty;
 		}
 

@@ -31,7 +31,7 @@ public abstract class LicenseActivationBase
 		catch (Exception ex)
 		{
 			m_environmentError = ex.Message;
-			Log.Error2("Failed to read environment details", ex);
+			Log.Error("Failed to read environment details", ex);
 			return string.Empty;
 		}
 	}
@@ -94,7 +94,7 @@ public abstract class LicenseActivationBase
 		message = state.Message;
 		if (!state.IsValid)
 		{
-			Log.WarnFormat5("License request failed: {0}", message);
+			Log.WarnFormat("License request failed: {0}", message);
 			return false;
 		}
 		LicenseManager.Accept(email, key, state);

@@ -19,7 +19,7 @@ public static class LicenseClient
 		LicenseState state = LicenseServer.Request(operation, LicenseService.GetProductId(), email);
 		if (!state.IsValid)
 		{
-			Log.DebugFormat5("Licence server: {0}", state.Message);
+			Log.DebugFormat("Licence server: {0}", state.Message);
 		}
 		return state;
 	}

@@ -52,7 +52,7 @@ public class LicenseSettings
 		}
 		catch (Exception e)
 		{
-			Log.Error2("Failed to load license settings", e);
+			Log.Error("Failed to load license settings", e);
 		}
 		return new LicenseSettings();
 	}
@@ -69,7 +69,7 @@ public class LicenseSettings
 		}
 		catch (Exception e)
 		{
-			Log.Error2("Failed to save license settings", e);
+			Log.Error("Failed to save license settings", e);
 		}
 	}
 }

@@ -41,7 +41,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
-	public static void DebugFormat5(string msg, object arg0)
+	public static void DebugFormat(string msg, object arg0)
 	{
 		_log.DebugFormat(msg, arg0);
 	}
@@ -105,7 +105,7 @@ static class Log
 	/// Infoes the specified msg.
 	/// </summary>
 	/// <param name="msg">The message.</param>
-	public static void Info3(object msg)
+	public static void Info(object msg)
 	{
         _log.Info(msg);
 	}
@@ -125,7 +125,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="args">The args.</param>
-	public static void InfoFormat6(string msg, params object[] args)
+	public static void InfoFormat(string msg, params object[] args)
 	{
 		_log.InfoFormat(msg, args);
 	}
@@ -178,7 +178,7 @@ static class Log
 	/// Warns the specified msg.
 	/// </summary>
 	/// <param name="msg">The message.</param>
-	public static void Warn3(object msg)
+	public static void Warn(object msg)
 	{
         _log.Warn(msg);
 	}
@@ -188,7 +188,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="throwable">Exception context.</param>
-	public static void Warn2(object msg, Exception throwable)
+	public static void Warn(object msg, Exception throwable)
 	{
         _log.Warn(msg, throwable);
 	}
@@ -208,7 +208,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
-	public static void WarnFormat5(string msg, object arg0)
+	public static void WarnFormat(string msg, object arg0)
 	{
         _log.WarnFormat(msg, arg0);
 	}
@@ -261,7 +261,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="throwable">Exception context.</param>
-	public static void Error2(object msg, Exception throwable)
+	public static void Error(object msg, Exception throwable)
 	{
         _log.Error(msg, throwable);
 	}
@@ -281,7 +281,7 @@ static class Log
 	/// </summary>
 	/// <param name="msg">The message.</param>
 	/// <param name="arg0">The arg0.</param>
-	public static void ErrorFormat4(string msg, object arg0)
+	public static void ErrorFormat(string msg, object arg0)
 	{
         _log.ErrorFormat(msg, arg0);
 	}
@@ -304,7 +304,7 @@ static class Log
 	/// <param name="arg0">The arg0.</param>
 	/// <param name="arg1">The arg1.</param>
 	/// <param name="arg2">The arg2.</param>
-	public static void ErrorFormat2(string msg, object arg0, object arg1, object arg2)
+	public static void ErrorFormat(string msg, object arg0, object arg1, object arg2)
 	{
         _log.ErrorFormat(msg, arg0, arg1, arg2);
 	}

@@ -45,7 +45,7 @@ public class ShortcutManager
         catch (Exception ex)
         {
             // Failures are logged and swallowed; the caller continues with whatever path holds.
-            Log.Error2("Exception in Guids::GetKnownFolderPath()", ex);
+            Log.Error("Exception in Guids::GetKnownFolderPath()", ex);
         }
 
         // May be empty, which makes Path.Combine in CreateShortcuts yield a relative shortcut
@@ -94,7 +94,7 @@ public class ShortcutManager
         {
             // The shortcut path is formatted into the message so the log shows which of the
             // shortcuts failed.
-            Log.Error2(string.Format(Resources2.StringTable.StringEntry357(), shortcutPath), ex);
+            Log.Error(string.Format(Resources2.StringTable.StringEntry357(), shortcutPath), ex);
         }
     }
 

@@ -132,7 +132,7 @@ public class SqliteStore
             }
             catch (Exception exc)
             {
-                Log.ErrorFormat4(StringTable.StringEntry17(), exc);
+                Log.ErrorFormat(StringTable.StringEntry17(), exc);
             }
         }
         
@@ -165,7 +165,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry24(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry24(), exc);
                 }
 
                 try
@@ -176,7 +176,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry26(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry26(), exc);
                 }
 
                 // The stored row is written first and then the in-memory copy, which lets the next
@@ -204,7 +204,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry31(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry31(), exc);
                 }
 
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry32());
@@ -225,7 +225,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry35(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry35(), exc);
                 }
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry36());
                 schemaEntries[1].Stage = StringTable.StringEntry36();
@@ -241,7 +241,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry38(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry38(), exc);
                 }
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry39());
                 schemaEntries[1].Stage = StringTable.StringEntry39();
@@ -269,7 +269,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry43(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry43(), exc);
                 }
 
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry44());
@@ -290,7 +290,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry47(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry47(), exc);
                 }
 
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry48());
@@ -307,7 +307,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry50(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry50(), exc);
                 }
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry51());
                 schemaEntries[1].Stage = StringTable.StringEntry51();
@@ -324,7 +324,7 @@ public class SqliteStore
                 }
                 catch (Exception exc)
                 {
-                    Log.ErrorFormat4(StringTable.StringEntry53(), exc);
+                    Log.ErrorFormat(StringTable.StringEntry53(), exc);
                 }
                 // This ends on the same value that a new database gets, which closes the chain.
                 UpsertRecord(StringTable.StringEntry20(), StringTable.StringEntry21());
@@ -360,7 +360,7 @@ public class SqliteStore
             }
             catch (Exception exc)
             {
-                Log.ErrorFormat4(StringTable.StringEntry60(), exc);
+                Log.ErrorFormat(StringTable.StringEntry60(), exc);
             }
         }
 
@@ -383,7 +383,7 @@ public class SqliteStore
             }
             catch (Exception exc)
             {
-                Log.ErrorFormat4(StringTable.StringEntry62(), exc);
+                Log.ErrorFormat(StringTable.StringEntry62(), exc);
             }
         } 
         

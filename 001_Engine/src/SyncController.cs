@@ -62,7 +62,7 @@ internal class SyncController
     }
     catch (Exception ex)
     {
-      Log.ErrorFormat4(StringTable.StringEntry313(), ex);
+      Log.ErrorFormat(StringTable.StringEntry313(), ex);
     }
   }
 
@@ -176,7 +176,7 @@ internal class SyncController
     }
     catch (Exception ex)
     {
-      Log.ErrorFormat4(StringTable.StringEntry315(), ex);
+      Log.ErrorFormat(StringTable.StringEntry315(), ex);
     }
   }
 
@@ -341,7 +341,7 @@ internal class SyncController
     }
     catch (Exception ex)
     {
-      Log.ErrorFormat4(StringTable.StringEntry319(), ex);
+      Log.ErrorFormat(StringTable.StringEntry319(), ex);
       return false;
     }
     return true;

@@ -180,7 +180,7 @@ internal static class ValueConverter
         } catch (Exception ex) {
             // Non-numeric parts or out-of-range fields such as month 13 are logged, and
             // defaultValue is returned.
-            Log.Error2(StringTables.StringTable.StringEntry366() + value, ex);
+            Log.Error(StringTables.StringTable.StringEntry366() + value, ex);
         }
         return result;
     }

@@ -40,7 +40,7 @@ namespace TorbeRo.Box.Engine
 
 		public void Save(string fileName)
 		{
-			Log.Info3(String.Format("Save accounts settings to: '{0}'", fileName));
+			Log.Info(String.Format("Save accounts settings to: '{0}'", fileName));
 			try
 			{
 				FileGuard.BeginWrite(fileName);
@@ -55,7 +55,7 @@ namespace TorbeRo.Box.Engine
 			}
 			catch (Exception e)
 			{
-				Log.Error2("Failed to save settings", e);
+				Log.Error("Failed to save settings", e);
 			}
 			finally
 			{

@@ -138,7 +138,7 @@ namespace TorbeRo.Box.Engine
         public static void SettingsSave()
         {
             string fileName = ProductSettingsFullPath;
-            Log.Info3(String.Format("Save product settings to: '{0}'", fileName));
+            Log.Info(String.Format("Save product settings to: '{0}'", fileName));
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(fileName));
@@ -153,7 +153,7 @@ namespace TorbeRo.Box.Engine
             }
             catch (Exception e)
             {
-                Log.Error2("Failed to save settings", e);
+                Log.Error("Failed to save settings", e);
             }
         }
 

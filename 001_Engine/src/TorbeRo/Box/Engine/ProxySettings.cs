@@ -64,7 +64,7 @@ namespace TorbeRo.Box.Engine
                     proxy.Credentials = new NetworkCredential(User, Password, Domain);
             }
             WebRequest.DefaultWebProxy = proxy;
-            Log.Info3(String.Format("Proxy applied: {0}", UseProxy ? (UseDefault ? "system" : Address + ":" + Port) : "none"));
+            Log.Info(String.Format("Proxy applied: {0}", UseProxy ? (UseDefault ? "system" : Address + ":" + Port) : "none"));
         }
     }
 }

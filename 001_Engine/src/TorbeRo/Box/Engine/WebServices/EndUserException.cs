@@ -45,7 +45,7 @@ namespace TorbeRo.Box.Engine.WebServices
                 {
                     if (!int.TryParse(codeNode.InnerText, out code))
                     {
-                        Log.ErrorFormat4("Cannot parse EndUser error code {0}", codeNode.InnerText);
+                        Log.ErrorFormat("Cannot parse EndUser error code {0}", codeNode.InnerText);
                         return null;
                     }
                 }
@@ -61,7 +61,7 @@ namespace TorbeRo.Box.Engine.WebServices
                 // lacks them.
                 endUserExc.InternalMessage = messageNode != null ? messageNode.InnerText : exc.Message;
                 endUserExc.Source = sourceNode != null ? sourceNode.InnerText : exc.Source;
-                Log.ErrorFormat2("EndUser exception occurred {0}. {1}. Source: {2}", endUserExc.Code, endUserExc.InternalMessage, endUserExc.Source); 
+                Log.ErrorFormat("EndUser exception occurred {0}. {1}. Source: {2}", endUserExc.Code, endUserExc.InternalMessage, endUserExc.Source); 
 
                 return endUserExc;
             }

@@ -115,7 +115,7 @@ namespace TorbeRo.Client.Command.CommandQueue
                 }
                 catch (Exception ex)
                 {
-                    Log.Error2("Transfer command failed: " + entry.Command().Target().GetFullPath(), ex);
+                    Log.Error("Transfer command failed: " + entry.Command().Target().GetFullPath(), ex);
                     entry.status = QueueItemStatus.Failed;
                 }
                 Raise(() => ItemFinished?.Invoke(this, new QueueResult(entry.Command(), entry.status)));
@@ -139,7 +139,7 @@ namespace TorbeRo.Client.Command.CommandQueue
             }
             catch (Exception ex)
             {
-                Log.Error2("Transfer queue listener failed", ex);
+                Log.Error("Transfer queue listener failed", ex);
             }
         }
     }
