@@ -19,7 +19,7 @@ namespace TorbeRo.Tests
         [Fact]
         public void NewRowsComeNewestFirstAndTheListKeepsOneRowPerLogEntry()
         {
-            ActivityLog log = AppState.File;
+            ActivityLog log = AppState.History;
             var saved = log.Entries.ToList();
             log.Entries.Clear();
             var view = new HistoryListView();

@@ -45,7 +45,7 @@ namespace TorbeRo.Tests
             options.UseSyncMarker = marker;
             options.SyncPeriod = period;
             options.PausedByMarker = 0;
-            AppState.File.Entries.Clear();
+            AppState.History.Entries.Clear();
             DropDatabase();
         }
 
@@ -111,15 +111,15 @@ namespace TorbeRo.Tests
         {
             SyncActionEventArgs.Summary result = null;
             EventHandler<SyncActionEventArgs> handler = (s, e) => result = e.Details;
-            engine.SynchronizationCompletedEvent2 += handler;
+            engine.SynchronizationSummaryEvent += handler;
             Assert.True(engine.Synchronize());
-            engine.SynchronizationCompletedEvent2 -= handler;
+            engine.SynchronizationSummaryEvent -= handler;
             return result;
         }
 
         private static List<string> Events(string file)
         {
-            return AppState.File.Entries.Where(e => e.FileName == file).Select(e => e.Status).ToList();
+            return AppState.History.Entries.Where(e => e.FileName == file).Select(e => e.Status).ToList();
         }
 
         [Fact]
@@ -267,11 +267,11 @@ namespace TorbeRo.Tests
             AddLocalPair(out local);
             Write(local, "kept.txt", "kept");
             Cycle(NewEngine());
-            ActivityEntry before = AppState.File.Entries.Single();
+            ActivityEntry before = AppState.History.Entries.Single();
 
             AppState restarted = NewEngine();
 
-            ActivityEntry after = AppState.File.Entries.Single();
+            ActivityEntry after = AppState.History.Entries.Single();
             Assert.Equal(new[] { before.Source, before.Destination, before.FileName, before.Status }, new[] { after.Source, after.Destination, after.FileName, after.Status });
             Assert.Equal(before.Timestamp.ToString("yyyyMMddHHmmss"), after.Timestamp.ToString("yyyyMMddHHmmss"));
             Assert.Single(restarted.ActivityLog.Entries);
@@ -301,7 +301,7 @@ namespace TorbeRo.Tests
                 Assert.Equal("old.txt|0|0||False", new SQLiteCommand("SELECT fullpath || '|' || size || '|' || priority || '|' || tag || '|' || hidden FROM entries", db).ExecuteScalar());
                 Exec(db, "SELECT accessed, owner, selected, readonly, version FROM entries", "SELECT tag FROM history", "SELECT type, bin, func FROM markers");
             }
-            ActivityEntry old = AppState.File.Entries.Single();
+            ActivityEntry old = AppState.History.Entries.Single();
             Assert.Equal("old.txt", old.FileName);
             Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), old.Timestamp);
         }

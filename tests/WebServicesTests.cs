@@ -96,7 +96,7 @@ namespace TorbeRo.Tests
             using (var zip = new ZipFile(Path.Combine(folder, "attachment.zip")))
             {
                 var names = zip.Cast<ZipEntry>().Select(e => e.Name).ToList();
-                Assert.Contains(Path.GetFileName(AppLogger.a()), names);
+                Assert.Contains(Path.GetFileName(AppLogger.GetLogFilePath()), names);
                 Assert.Contains(Path.GetFileName(ProductSettings.ProductSettingsFullPath), names);
             }
             // The archive made for the upload does not stay in the log folder.

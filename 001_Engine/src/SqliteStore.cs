@@ -371,7 +371,7 @@ public class SqliteStore
     /// Writes all activity entries inside one transaction. The first statement runs before any
     /// insert. A failing row is logged, and the remaining rows are still written.
     /// </summary>
-    public void SaveMarkers(ActivityLog activityLog)
+    public void SaveHistory(ActivityLog activityLog)
     {   
         SQLiteTransaction transaction = BeginTransaction();
 
@@ -599,7 +599,7 @@ public class SqliteStore
     }
     
     /// <summary>
-    /// Returns AppState.ex when the row is missing, when its value cannot be read as a date, or
+    /// Returns AppState.MissingDate when the row is missing, when its value cannot be read as a date, or
     /// when the query fails.
     /// </summary>
     public DateTime GetDateValue(string name)
@@ -611,7 +611,7 @@ public class SqliteStore
             DateTime res;
             using (SQLiteDataReader reader = selectCmd.ExecuteReader())
             {
-                res = reader.Read() ? ValueConverter.ToDateTimeOrDefault(reader[StringTable.StringEntry87()], AppState.ex) : AppState.ex;
+                res = reader.Read() ? ValueConverter.ToDateTimeOrDefault(reader[StringTable.StringEntry87()], AppState.MissingDate) : AppState.MissingDate;
                 reader.Close();
             }
             return res;
@@ -619,7 +619,7 @@ public class SqliteStore
         catch
         {
             Log.Error(StringTable.StringEntry88() + name);
-            return AppState.ex;
+            return AppState.MissingDate;
         }
         finally
         {

@@ -57,7 +57,7 @@ public class AppLogger : LogImpl
     /// <summary>
     /// Full path of the log file.
     /// </summary>
-    public static string a()
+    public static string GetLogFilePath()
     {
         return Path.Combine(_folder, ProductSettings.ProductName + ".log");
     }
@@ -68,7 +68,7 @@ public class AppLogger : LogImpl
     public static void SetLogFilePath(string folder)
     {
         _folder = string.IsNullOrEmpty(folder) ? Path.GetDirectoryName(ProductSettings.ProductSettingsFullPath) : folder;
-        Appender.File = a();
+        Appender.File = GetLogFilePath();
         Appender.ActivateOptions();
     }
 
@@ -101,7 +101,7 @@ public class AppLogger : LogImpl
             "Runtime: " + (mono != null ? "Mono " : ".NET ") + Environment.Version,
             "Machine: " + Environment.MachineName,
             "Culture: " + CultureInfo.CurrentCulture.Name,
-            "Log file: " + a()
+            "Log file: " + GetLogFilePath()
         };
         return string.Join(singleLine ? "; " : Environment.NewLine, lines);
     }

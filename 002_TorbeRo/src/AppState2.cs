@@ -109,19 +109,4 @@ public static class AppState2
         if (Status == AppStatus.TrialRunning && FeatureFlags.ShowBalloons())
             host.TrayIcon.ShowBalloonTip(5000, ProductSettings.ProductName, String.Format(Resources.strTrialVersionDaysLeft, LicenseManager<HardwareInfo>.E()), ToolTipIcon.Info);
     }
-
-    public static void SubscribeSyncCompleted(EventHandler<EventArgs> handler)
-    {
-        AppState.SyncCompleted += handler;
-    }
-
-    public static void SubscribeEncryptionAccessError(EventHandler<EventArgs> handler)
-    {
-        AppState.EncryptionAccessError += handler;
-    }
-
-    public static void SubscribeEncryptionAccessOk(EventHandler<EventArgs> handler)
-    {
-        AppState.EncryptionAccessOk += handler;
-    }
 }

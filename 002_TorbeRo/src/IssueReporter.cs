@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Threading;
 
 using TorbeRo.Base;
@@ -94,7 +95,7 @@ public class IssueReporter
                 {
                     // Logs are gathered only when the report includes them; otherwise base64Log
                     // stays null.
-                    logFilePath = LoggingHelpers.DumpLoggedException(LoggingHelpers.LogDirectory, Localization.Messages.GetSendReportPrefix());
+                    logFilePath = LoggingHelpers.CreateDumpFile(LoggingHelpers.LogDirectory, Localization.Messages.GetSendReportPrefix());
 
                     AppLogger.SetLoggingLevel(LoggingLevel.Error);
 
@@ -109,7 +110,7 @@ public class IssueReporter
                         return;
                     }
 
-                    var bytes = TempFileHelper.ReadAllBytes(logFilePath);
+                    var bytes = File.ReadAllBytes(logFilePath);
                     base64Log = Convert.ToBase64String(bytes);
                 }
 
@@ -142,9 +143,9 @@ public class IssueReporter
                 {
                     try
                     {
-                        if (TempFileHelper.Exists(logFilePath))
+                        if (File.Exists(logFilePath))
                         {
-                            TempFileHelper.Delete(logFilePath);
+                            File.Delete(logFilePath);
                         }
                     }
                     catch (Exception ex)

@@ -39,11 +39,11 @@ internal static class LogFacade
 
         var pathsToSave = new List<String>();
         // Only files that exist are collected. Missing logs or settings are skipped without error.
-        if (File.Exists(AppLogger.a()))
-            pathsToSave.Add(AppLogger.a());
+        if (File.Exists(AppLogger.GetLogFilePath()))
+            pathsToSave.Add(AppLogger.GetLogFilePath());
 
-        if (File.Exists(AppLogger.a() + Localization.Messages.bV()))
-            pathsToSave.Add(AppLogger.a() + Localization.Messages.bV());
+        if (File.Exists(AppLogger.GetLogFilePath() + Localization.Messages.bV()))
+            pathsToSave.Add(AppLogger.GetLogFilePath() + Localization.Messages.bV());
 
         if (File.Exists(ProductSettings.ProductSettingsFullPath))
             pathsToSave.Add(ProductSettings.ProductSettingsFullPath);
@@ -69,21 +69,21 @@ internal static class LogFacade
 
         // The temporary files for accounts and product info are written next to the log file. The
         // folder is created first if it is missing.
-        var tempDir = new FileInfo(AppLogger.a()).Directory;
+        var tempDir = new FileInfo(AppLogger.GetLogFilePath()).Directory;
         if (!Directory.Exists(tempDir.FullName))
             Directory.CreateDirectory(tempDir.FullName);
 
         
         // add cloud accounts to the archive
         var tempProductSettingsPath = String.Empty;
-        // Account settings are not zipped directly. Their text is passed through PasswordCipher.A
+        // Account settings are not zipped directly. Their text is passed through PasswordCipher.MaskSecrets
         // and the result is written to a temporary copy. Only that copy goes into the archive, and
         // it is deleted after the zip is written.
         if (File.Exists(ProductSettings.AccountsSettingsFullPath))
         {
             tempProductSettingsPath = Path.Combine(tempDir.FullName, Localization.Messages.bW());
 
-            var str = PasswordCipher.A(File.ReadAllText(ProductSettings.AccountsSettingsFullPath), (List<string>)null);
+            var str = PasswordCipher.MaskSecrets(File.ReadAllText(ProductSettings.AccountsSettingsFullPath), null);
             File.WriteAllText(tempProductSettingsPath, str);
 
             pathsToSave.Add(tempProductSettingsPath);

@@ -240,7 +240,7 @@ public class TrayApplicationContext : ApplicationContext
 
 		_syncProcessing = new AppState(ProductSettings.Instance, ProductSettings.RegisteredAccounts);
 		_syncProcessing.SynchronizationStartedEvent += _syncProcessing_SynchronizationStartedEvent;
-		_syncProcessing.SynchronizationCompletedEvent2 += _syncProcessing_SynchronizationCompletedEvent2;
+		_syncProcessing.SynchronizationSummaryEvent += _syncProcessing_SynchronizationSummaryEvent;
 		_syncProcessing.SynchronizationProgressEvent += _syncProcessing_SynchronizationProgressEvent;
 		_syncProcessing.SynchronizationCompletedEvent += _syncProcessing_SynchronizationCompletedEvent;
 		_syncProcessing.LicenseExpired += _syncProcessing_LicenseExpired;
@@ -300,7 +300,7 @@ public class TrayApplicationContext : ApplicationContext
 		UiHelpers.InvokeOnUiThread(_ioNotifyingForm, syncStart);
 	}
 
-	void _syncProcessing_SynchronizationCompletedEvent2(object source, SyncActionEventArgs syncConfigArgs)
+	void _syncProcessing_SynchronizationSummaryEvent(object source, SyncActionEventArgs syncConfigArgs)
 	{
 		string info;
 		int actions = syncConfigArgs.Details.Actions;

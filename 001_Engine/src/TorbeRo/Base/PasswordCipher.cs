@@ -42,7 +42,7 @@ namespace TorbeRo.Base
         /// Returns the XML text with the content of every secret element (the usual ones plus the
         /// given extra names) replaced by asterisks.
         /// </summary>
-        public static string A(string text, List<string> extra)
+        public static string MaskSecrets(string text, List<string> extra)
         {
             var names = new List<string>(SecretElements);
             if (extra != null)

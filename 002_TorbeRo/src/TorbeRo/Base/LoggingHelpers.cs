@@ -13,14 +13,14 @@ namespace TorbeRo.Base
         /// </summary>
         public static string LogDirectory
         {
-            get { return Path.GetDirectoryName(AppLogger.a()); }
+            get { return Path.GetDirectoryName(AppLogger.GetLogFilePath()); }
         }
 
         /// <summary>
         /// Creates an empty, uniquely named file in the directory and returns its path; the caller
         /// writes the report into it.
         /// </summary>
-        public static string DumpLoggedException(string directory, string prefix)
+        public static string CreateDumpFile(string directory, string prefix)
         {
             Directory.CreateDirectory(directory);
             var path = Path.Combine(directory, prefix + DateTime.Now.ToString("yyyyMMdd_HHmmss_") + Guid.NewGuid().ToString("N").Substring(0, 8) + ".zip");

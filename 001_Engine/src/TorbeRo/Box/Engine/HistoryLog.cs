@@ -18,7 +18,7 @@ namespace TorbeRo.Box.Engine
         }
 
         /// <summary>The log with its time texts brought up to date.</summary>
-        public static HistoryLog The(HistoryLog log)
+        public static HistoryLog Refreshed(HistoryLog log)
         {
             lock (log)
                 return (HistoryLog)Refresh(log);

@@ -154,7 +154,7 @@ namespace TorbeRo.Box.TrayApp.Controls
         {
             lock (historyUpdateLock)
             {
-                HistoryLog history = HistoryLog.The(AppState.File);
+                HistoryLog history = HistoryLog.Refreshed(AppState.History);
                 // New items go in above the rows already shown, newest first, so a log of items
                 // A,B,C gives rows C,B,A.
                 for (int i = history.HistoryItems.Count - 1; i >= 0; i--)
@@ -219,7 +219,7 @@ namespace TorbeRo.Box.TrayApp.Controls
         {
             lock (historyUpdateLock)
             {
-                HistoryLog history = HistoryLog.The(AppState.File);
+                HistoryLog history = HistoryLog.Refreshed(AppState.History);
                 for (int i = history.HistoryItems.Count - 1; i >= 0; i--)
                 {
                     int imgIdx = 0;
@@ -266,7 +266,7 @@ namespace TorbeRo.Box.TrayApp.Controls
             if (DesignModeChecker.IsInDesignMode(this)) return;
             lock (historyUpdateLock)
             {
-                HistoryLog history = HistoryLog.The(AppState.File);
+                HistoryLog history = HistoryLog.Refreshed(AppState.History);
                 for (int i = history.HistoryItems.Count - 1; i >= 0; i--)
                 {
                     // The flags are set here, but UpdateOnDemand shows every entry regardless and

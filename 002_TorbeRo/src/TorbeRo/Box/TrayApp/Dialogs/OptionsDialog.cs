@@ -36,14 +36,6 @@ namespace TorbeRo.Box.TrayApp.Dialogs
             Diagnostic = Logging
         }
 
-        /// <summary>
-        /// Page under its short name.
-        /// </summary>
-        public static class i
-        {
-            public const Page aI = Page.NoPage;
-        }
-
         private readonly Dictionary<Page, BaseOptions> m_pages = new Dictionary<Page, BaseOptions>();
         private IStorageAccountControl m_accountPage;
         private LoggingOptions m_loggingOptions;

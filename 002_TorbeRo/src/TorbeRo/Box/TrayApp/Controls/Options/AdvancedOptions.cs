@@ -102,7 +102,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
                 return;
             }
 
-            if (AppState.HasTroubles)
+            if (AppState.HasTrouble)
             {
                 ShowTroublesPrompt();
                 return;
@@ -247,7 +247,7 @@ namespace TorbeRo.Box.TrayApp.Controls.Options
         #region Promts
         private void ShowTroublesPrompt()
         {
-            SetPromptText(AppState.TroublesText);
+            SetPromptText(AppState.TroubleMessage);
             warningPrompt.Image = Resources.error32_32;
             warningPrompt.Visible = true;
         }
