@@ -353,7 +353,7 @@ public class SqliteStore
                         var time = ValueConverter.ToDateTimeOrDefault(historyReader[StringTable.StringEntry59()], DateTime.MinValue);
 
                         engine.ActivityLog.Add(source, destination, fileName, status, time);
-                        SyncEngine.GlobalActivityLog.Add(source, destination, fileName, status, time);
+                        SyncEngine.History.Add(source, destination, fileName, status, time);
                     }
                     historyReader.Close();
                 }
